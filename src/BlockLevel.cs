@@ -698,9 +698,8 @@ public class BlockLevel : MonoBehaviour
         else {
             Vector3 pos = new Vector3(45.44216f, 12.15791f, -33.20828f);
             if (GameSim.I.movingDir.y == 1) { pos.y += 20; }
-            // The camera is set to cameraPos before the flight, so the flight starts and ends at
-            // the same point.
-            Camera.main.transform.position = cameraPos;
+            // The flight starts at pos and ends at cameraPos.
+            Camera.main.transform.position = pos;
             StartCoroutine(ShowIntroFly(cameraPos));
 
         }

@@ -319,7 +319,7 @@ public class Gun : MonoBehaviour {
 	}
 
 	public void FlyDown() {
-		b.SetRight();
+		b.SetDown();
 		dir = 0;
 		dirY = -1;
 		AniFly();
@@ -669,12 +669,11 @@ public class Gun : MonoBehaviour {
 	}
 
 	public void StopIncompatibleUpgrade() {
-		// GetComponentInChildren returns null when no Incompatible child exists, so the following
-		// .gameObject throws before the null check.
-		GameObject incompatible = GetComponentInChildren<Incompatible>().gameObject;
+		// GetComponentInChildren returns null when no Incompatible child exists.
+		Incompatible incompatible = GetComponentInChildren<Incompatible>();
 
 		if(incompatible != null) {
-			Destroy(incompatible);
+			Destroy(incompatible.gameObject);
 		}
 	}
 

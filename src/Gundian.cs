@@ -455,7 +455,7 @@ public class Gundian : MonoBehaviour
                 int yDelta = 0;
                 // When the player is higher and far away, its row gap shifts the target leftwards
                 // so the aim stops sooner.
-                if (targetGun.GetGY() > currentTarget.y && Mathf.Abs(currentTarget.y - targetGun.GetGX()) > 6)
+                if (targetGun.GetGY() > currentTarget.y && Mathf.Abs(currentTarget.x - targetGun.GetGX()) > 6)
                 {
                     yDelta = targetGun.GetGY() - (int)currentTarget.y;
                 }

@@ -1,9 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using PathologicalGames;
-using SpriteExtensions;
-using DG.Tweening;
 
 public class TerrainBlock : MonoBehaviour {
 
@@ -184,7 +181,7 @@ public class TerrainBlock : MonoBehaviour {
 		// The opaque material is used only for fully non-translucent, non-ghost blocks without
 		// forceAlpha, so alpha fades keep working on the rest.
 		if (!b.isBG){
-			if (BlockLevel.GetTypeInfo(b.tileID).trans == TRANSLUCENCE.NONE && !isGhost && !forceAlpha){
+			if (BlockLevel.GetTypeInfo(b.tileID).trans == RENDER_MODE.NONE && !isGhost && !forceAlpha){
 				renderer.material = (Material)Resources.Load("VertexLitMat");
 			}
 		}
@@ -247,7 +244,7 @@ public class TerrainBlock : MonoBehaviour {
 			// DAMAGE
 			if (initObj.damage > 0){
 				// Damage is applied after the hp override, so it comes off the init hp.
-				b.Hit(initObj.damage);
+				b.Hit(initObj.damage, null);
 			}
 		
 		}

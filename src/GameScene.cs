@@ -1,0 +1,111 @@
+using UnityEngine;
+
+/// <summary>
+/// The GameScene: cameras, the level and its managers, HUD, pause menu, backdrop and the ship
+/// objects of the space levels. Awake runs in this order, so the managers come before BlockLevel,
+/// whose Awake reads the GameManager, Camera3D and the main camera.
+/// </summary>
+public static class GameScene {
+	
+	public static void Build() {
+		Scenes.BuildManagers();
+		
+		new GameObject("Camera3D", typeof(Camera));
+		GameObject cam = new GameObject("Main Camera", typeof(Camera));
+		cam.tag = "MainCamera";
+		cam.camera.orthographic = true;
+		// The HUD camera: item bars and their flying entries live in its space.
+		GameObject guiCam = new GameObject("GUICamera 2", typeof(Camera));
+		guiCam.camera.orthographic = true;
+		guiCam.camera.orthographicSize = 240f;
+		guiCam.camera.depth = 1f;
+		
+		new GameObject("BlockLevel", typeof(BlockLevel));
+		new GameObject("BlockField", typeof(BlockField));
+		new GameObject("GameSim", typeof(GameSim));
+		new GameObject("GunUtils", typeof(GunUtils));
+		new GameObject("InputGame", typeof(InputGame));
+		new GameObject("InputGlobal", typeof(InputGlobal));
+		
+		GameObject gradient = new GameObject("GradientBackground", typeof(MeshFilter), typeof(MeshRenderer), typeof(GradientBackground));
+		gradient.GetComponent<GradientBackground>().gradientLayer = 9;
+		
+		// HUD: the two item bars and the top limit get the GUIOverlay broadcasts.
+		GameObject inventar = Prefabs.Sprite("ItemBarInventar", null, typeof(MeshFilter), typeof(ItemBar));
+		inventar.GetComponent<ItemBar>().itemBarType = ItemBar.ItemBarType.INVENTAR;
+		inventar.transform.position = new Vector3(-221f, 262f, 0);
+		inventar.tag = "GUIOverlay";
+		GameObject safe = Prefabs.Sprite("ItemBarSafe", null, typeof(MeshFilter), typeof(ItemBar));
+		safe.GetComponent<ItemBar>().itemBarType = ItemBar.ItemBarType.SAFE;
+		safe.transform.position = new Vector3(221f, 262f, 0);
+		safe.tag = "GUIOverlay";
+		Prefabs.Sprite("ItemBarSafeNum", safe.transform);
+		new GameObject("ItemBarText", typeof(GUIText), typeof(ItemBarText));
+		GameObject toplimit = Prefabs.Sprite("Toplimit", null, typeof(MeshFilter), typeof(Toplimit));
+		toplimit.tag = "GUIOverlay";
+		
+		BuildMenu(guiCam);
+		
+		Prefabs.Sprite("Aim", null, typeof(Aim));
+		new GameObject("StarFieldGame", typeof(ParticleSystem), typeof(StarFieldGame));
+		new GameObject("Starfield", typeof(MeshRenderer), typeof(Starfield));
+		new GameObject("StarsAni", typeof(ParticleSystem));
+		new GameObject("Spaceship", typeof(MeshRenderer));
+		
+		// The damaged engine of the crashed ship hums on the first level; it plays on awake.
+		GameObject engine = new GameObject("EngineSound", typeof(AudioSource));
+		engine.audio.clip = (AudioClip)Resources.Load("Audio/Sound/" + SOUND_ID.DamagedEngine);
+		engine.audio.loop = true;
+		engine.audio.volume = SOUND_ID.DamagedEngine_vol;
+		engine.audio.Play();
+		
+		for (int i=1; i<=4; i++) {
+			new GameObject("SpeechBubble" + i, typeof(GUIText), typeof(GuiSpeechBubble), typeof(GuiSpeechBubbleFollow));
+		}
+		
+		// The ship's textured quads, which the space levels tint and fade.
+		new GameObject("PreAlphaText", typeof(MeshFilter), typeof(MeshRenderer));
+		GameObject pressSpaceBar = new GameObject("PressSpaceBar", typeof(MeshRenderer), typeof(AudioSource));
+		pressSpaceBar.audio.mute = true;
+		GameObject confirm = new GameObject("Confirm", typeof(MeshRenderer));
+		confirm.transform.parent = pressSpaceBar.transform;
+		new GameObject("CockpitFG", typeof(MeshFilter), typeof(MeshRenderer));
+		new GameObject("CabinFG", typeof(MeshFilter), typeof(MeshRenderer));
+		new GameObject("CargoFGTex", typeof(MeshFilter), typeof(MeshRenderer));
+		new GameObject("CargoFGTex2", typeof(MeshFilter), typeof(MeshRenderer));
+		new GameObject("LeakParticle", typeof(ParticleSystem)).particleSystem.playOnAwake = false;
+		new GameObject("Sparks", typeof(ParticleSystem)).particleSystem.playOnAwake = false;
+		
+		GameObject fps = new GameObject("GUIFPS", typeof(GUIText));
+		fps.guiText.text = "FPS";
+		fps.guiText.enabled = false;
+	}
+	
+	/// <summary>
+	/// The pause menu, laid out as the title menu: GUIText positions are viewport coordinates and
+	/// item distances thousandths of the screen height.
+	/// </summary>
+	static void BuildMenu(GameObject guiCam) {
+		GameObject menu = new GameObject("IngameMenu", typeof(IngameMenu));
+		menu.transform.position = new Vector3(0.5f, 0.5f, 0);
+		
+		GameObject container = new GameObject("Container");
+		container.transform.parent = menu.transform;
+		container.transform.localPosition = Vector3.zero;
+		for (int i=0; i<2; i++) {
+			GameObject item = new GameObject("Item" + i);
+			item.transform.parent = container.transform;
+			item.transform.localPosition = new Vector3(0, -i * 70, 0);
+		}
+		
+		GameObject prototype = new GameObject("MenuItemPrototype", typeof(GUIText), typeof(GuiTextHandler));
+		prototype.transform.parent = menu.transform;
+		menu.transform.localScale = new Vector3(0.001f, 0.001f, 1);
+		
+		IngameMenu ingameMenu = menu.GetComponent<IngameMenu>();
+		ingameMenu.canBeToggled = true;
+		ingameMenu.container = container;
+		ingameMenu.menuItemPrototype = prototype;
+		ingameMenu.guiCam = guiCam;
+	}
+}

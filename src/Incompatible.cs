@@ -1,0 +1,5 @@
+using UnityEngine;
+
+// Marks the sign over a gun that cannot take an upgrade.
+public class Incompatible : MonoBehaviour {
+}

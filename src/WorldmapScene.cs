@@ -1,0 +1,88 @@
+using UnityEngine;
+
+/// <summary>
+/// The WorldmapScene scene: managers, camera, the globe with its map points and marker, the pause
+/// menu, the input, and the GUI camera with the two item bars.
+/// </summary>
+public static class WorldmapScene {
+	
+	private static float GLOBE_RADIUS = 2f;
+	
+	public static void Build() {
+		Scenes.BuildManagers();
+		
+		GameObject cam = new GameObject("Main Camera", typeof(Camera));
+		cam.tag = "MainCamera";
+		
+		// One point per map on the side of the globe facing the camera, laid out as the neighbours
+		// of the map infos run: SpaceShip - Grassland - StoneVillage, Training below Grassland.
+		GameObject world = new GameObject("Worldmap", typeof(Worldmap));
+		AddMapPoint(world, MAP_ID.SPACE_SHIP, -0.8f, 0.3f);
+		AddMapPoint(world, MAP_ID.GRASSLAND, 0f, 0.3f);
+		AddMapPoint(world, MAP_ID.STONE_VILLAGE, 0.8f, 0.3f);
+		AddMapPoint(world, MAP_ID.TRAINING, 0f, -0.5f);
+		GameObject marker = new GameObject("Marker");
+		marker.transform.parent = world.transform;
+		world.GetComponent<Worldmap>().marker = marker;
+		
+		GameObject guiCam = new GameObject("GUICamera 2", typeof(Camera));
+		guiCam.camera.orthographic = true;
+		guiCam.camera.orthographicSize = 270f;
+		guiCam.camera.clearFlags = CameraClearFlags.Depth;
+		guiCam.camera.cullingMask = 1 << GuiCamera.guiLayer;
+		guiCam.camera.depth = 1f;
+		AddItemBar(guiCam, "ItemBarInventar", ItemBar.ItemBarType.INVENTAR, -160f);
+		AddItemBar(guiCam, "ItemBarSafe", ItemBar.ItemBarType.SAFE, 160f);
+		
+		// GUIText positions are viewport coordinates; the menu is scaled so that item distances
+		// are in thousandths of the screen height.
+		GameObject menu = new GameObject("WorldMapMenu", typeof(WorldMapMenu));
+		menu.transform.position = new Vector3(0.5f, 0.55f, 0);
+		
+		GameObject container = new GameObject("Container");
+		container.transform.parent = menu.transform;
+		container.transform.localPosition = Vector3.zero;
+		for (int i=0; i<2; i++) {
+			GameObject item = new GameObject("Item" + i);
+			item.transform.parent = container.transform;
+			item.transform.localPosition = new Vector3(0, -i * 70, 0);
+		}
+		
+		GameObject prototype = new GameObject("MenuItemPrototype", typeof(GUIText), typeof(GuiTextHandler));
+		prototype.transform.parent = menu.transform;
+		menu.transform.localScale = new Vector3(0.001f, 0.001f, 1);
+		
+		WorldMapMenu worldMapMenu = menu.GetComponent<WorldMapMenu>();
+		worldMapMenu.canBeToggled = true;
+		worldMapMenu.container = container;
+		worldMapMenu.menuItemPrototype = prototype;
+		worldMapMenu.guiCam = guiCam;
+		
+		GameObject input = new GameObject("InputWorldmap", typeof(InputWorldmap));
+		input.GetComponent<InputWorldmap>().menu = menu;
+	}
+	
+	static void AddMapPoint(GameObject world, MAP_ID id, float x, float y) {
+		GameObject point = new GameObject(MapInfo.maps[(int)id].name);
+		point.transform.parent = world.transform;
+		point.transform.localPosition = new Vector3(x, y, -1f).normalized * GLOBE_RADIUS;
+	}
+	
+	/// <summary>
+	/// A bar in GUI units at its shown height. ItemBar.Start looks up "ItemBarSafeNum" on both bars
+	/// while the world map sets up.
+	/// </summary>
+	static void AddItemBar(GameObject guiCam, string name, ItemBar.ItemBarType type, float x) {
+		GameObject bar = new GameObject(name, typeof(MeshFilter), typeof(MeshRenderer), typeof(Spritemap), typeof(ItemBar));
+		bar.tag = "GUIOverlay";
+		bar.layer = GuiCamera.guiLayer;
+		bar.transform.parent = guiCam.transform;
+		bar.transform.localPosition = new Vector3(x, ItemBar.YPOS, 10f);
+		bar.GetComponent<ItemBar>().itemBarType = type;
+		
+		GameObject num = new GameObject("ItemBarSafeNum", typeof(MeshFilter), typeof(MeshRenderer), typeof(Spritemap));
+		num.layer = GuiCamera.guiLayer;
+		num.transform.parent = bar.transform;
+		num.transform.localPosition = new Vector3(0f, 0f, -0.001f);
+	}
+}

@@ -1,0 +1,41 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the game the way the Player does and types commands into it; returns what it printed.
+/// </summary>
+public class Play {
+
+	public readonly StringWriter output = new StringWriter();
+	public readonly Host host;
+
+	/// <summary>A fresh save folder unless one is handed in (a second start of the same game).</summary>
+	public Play(bool demo = false, string saveDir = null) {
+		SaveDir = saveDir ?? Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(SaveDir);
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", SaveDir);
+		Engine.Out = output;
+		host = new Host(demo);
+	}
+
+	public string SaveDir { get; private set; }
+
+	/// <summary>Runs the commands and returns only what they printed.</summary>
+	public string Do(params string[] commands) {
+		int start = output.GetStringBuilder().Length;
+		foreach (string c in commands) {
+			if (!host.Execute(c)) {
+				break;
+			}
+		}
+		return output.ToString().Substring(start);
+	}
+
+	public string Show(string text = "") {
+		return Do("show " + text);
+	}
+}
