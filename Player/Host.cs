@@ -97,6 +97,10 @@ public class Host {
 			if (block != null) {
 				sb.Append(" block=" + block.gx + "," + block.gy);
 			}
+			Gun gun = go.GetComponent<Gun>();
+			if (gun != null) {
+				sb.Append(" gun=" + gun.label + " hp=" + gun.hp);
+			}
 			Engine.Out.WriteLine(sb.ToString());
 		}
 	}

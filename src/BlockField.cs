@@ -98,14 +98,13 @@ public class BlockField : MonoBehaviour {
 		return 0f;
 	}
 
-	// Row of the first non-empty cell below gx, gy; the bottom row when there is none.
+	// Row of the first non-empty cell below gx, gy; the window's bottom row when there is none.
 	public static int GetNextBottomBlockFromPos(int gx, int gy) {
-		for (int y = gy - 1; y > 0; y--) {
-			if (!IsPassable(gx, y)) {
-				return y;
-			}
+		int y = gy - 1;
+		while (y > GetGridY() && GetCell(gx, y).type == BLOCK_TYPE.NONE) {
+			y--;
 		}
-		return 0;
+		return y;
 	}
 
 	// Random variation index of the tile: its frame is tileID plus this.
@@ -137,15 +136,12 @@ public class BlockField : MonoBehaviour {
 		return IsInGrid(gx, gy) && BlockLevel.grid[gx, gy].type == BLOCK_TYPE.NONE;
 	}
 
-	// Stepping into gx, gy would drop a character below the bottom limit.
+	// Stepping into gx, gy would drop a character through the window's bottom row (nothing below to land on).
 	public static bool isDeathFall(int gx, int gy) {
-		if (!IsInGrid(gx, gy)) {
+		if (!IsInGrid(gx, gy) || gy <= GetGridY()) {
 			return true;
 		}
-		if (!IsPassable(gx, gy)) {
-			return false;
-		}
-		return GetNextBottomBlockFromPos(gx, gy) < GetGridY() + GetBottomLimit();
+		return IsPassable(gx, gy) && GetCell(gx, GetNextBottomBlockFromPos(gx, gy)).type == BLOCK_TYPE.NONE;
 	}
 
 	static bool IsInGrid(int gx, int gy) {
@@ -183,10 +179,8 @@ public class BlockField : MonoBehaviour {
 					g.dataObj = cell.gunInitObj;
 					cell.Clear();
 				} else if (cell.type == BLOCK_TYPE.ITEM) {
-					Block item = Item.Create(cell.tileID, x, y, gameObject);
-					if (item != null && cell.itemInitObj != null) {
-						item.GetComponent<Item>().goalType = cell.itemInitObj.goalType;
-					}
+					// Item.Create takes the goal from the cell's itemInitObj.
+					Item.Create(cell.tileID, x, y, gameObject);
 				} else if (cell.type != BLOCK_TYPE.NONE) {
 					Block b = TerrainBlock.Create(cell.type, cell.tileID, x, y, gameObject, false);
 					b.GetComponent<TerrainBlock>().initObj = cell.blockInitObj;

@@ -1,13 +1,21 @@
 using UnityEngine;
 
-// The marker over the selected player gun.
+/// <summary>
+/// The marker over the selected player gun (prefab "Crosshair"; GunUtils places it).
+/// </summary>
 public class Crosshair : MonoBehaviour {
 
 	public static Crosshair I;
 
+	void Awake() {
+		I = this;
+	}
+
 	public void Show() {
+		gameObject.SetVisibility(true);
 	}
 
 	public void Hide() {
+		gameObject.SetVisibility(false);
 	}
 }

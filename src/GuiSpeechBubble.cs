@@ -34,7 +34,7 @@ public class GuiSpeechBubble : MonoBehaviour {
 	public TipMode tipMode = TipMode.LEFT;
 	public Mode mode = Mode.WHITE;
 	public bool isShowing;
-	public bool isFinished;
+	bool isFinished;
 
 	bool sfxPending;
 	bool sfxLocked;
@@ -73,13 +73,7 @@ public class GuiSpeechBubble : MonoBehaviour {
 	}
 
 	public bool IsFinished() {
-		if (!isShowing) {
-			return true;
-		}
-		if (!confirmRequired && Time.time - shownTime >= READ_TIME + GetComponent<GUIText>().text.Length * READ_TIME_PER_CHAR) {
-			isFinished = true;
-		}
-		return isFinished;
+		return !isShowing || isFinished;
 	}
 
 	void Update() {
@@ -97,8 +91,13 @@ public class GuiSpeechBubble : MonoBehaviour {
 				speaker.SendMessage("StartSpeaking", Mathf.Clamp(GetComponent<GUIText>().text.Length / 5, 2, 20), SendMessageOptions.DontRequireReceiver);
 			}
 		}
-		// The press that showed the bubble does not confirm it.
-		if (confirmRequired && !isFinished && Time.frameCount != shownFrame && ActionPressed()) {
+		if (confirmRequired) {
+			// The press that showed the bubble does not confirm it.
+			if (Time.frameCount != shownFrame && ActionPressed()) {
+				isFinished = true;
+			}
+		}
+		else if (Time.time - shownTime >= READ_TIME + GetComponent<GUIText>().text.Length * READ_TIME_PER_CHAR) {
 			isFinished = true;
 		}
 	}

@@ -51,8 +51,8 @@ public static class Prefabs {
 	}
 	
 	/// <summary>
-	/// A shown sprite: its renderer and Spritemap, then the given components, under parent (null for
-	/// a prefab's root).
+	/// A shown sprite: its renderer and Spritemap, then the given components, at the origin of
+	/// parent (null for a root).
 	/// </summary>
 	public static GameObject Sprite(string name, Transform parent, params System.Type[] components) {
 		GameObject go = new GameObject(name, typeof(MeshRenderer), typeof(Spritemap));
@@ -61,6 +61,7 @@ public static class Prefabs {
 		}
 		if (parent != null) {
 			go.transform.parent = parent;
+			go.transform.localPosition = Vector3.zero;
 		}
 		return go;
 	}
@@ -68,6 +69,7 @@ public static class Prefabs {
 	static GameObject Child(string name, Transform parent) {
 		GameObject go = new GameObject(name);
 		go.transform.parent = parent;
+		go.transform.localPosition = Vector3.zero;
 		return go;
 	}
 	

@@ -69,18 +69,21 @@ public static class WorldmapScene {
 	}
 	
 	/// <summary>
-	/// A bar in GUI units at its shown height. ItemBar.Start looks up "ItemBarSafeNum" on both bars
-	/// while the world map sets up.
+	/// A bar in GUI units at its shown height. ItemBar.Start hides the renderer of "ItemBarSafeNum"
+	/// on both bars while the world map sets up; only the safe's shows a number.
 	/// </summary>
 	static void AddItemBar(GameObject guiCam, string name, ItemBar.ItemBarType type, float x) {
-		GameObject bar = new GameObject(name, typeof(MeshFilter), typeof(MeshRenderer), typeof(Spritemap), typeof(ItemBar));
+		GameObject bar = new GameObject(name, typeof(MeshRenderer), typeof(Spritemap), typeof(ItemBar));
 		bar.tag = "GUIOverlay";
 		bar.layer = GuiCamera.guiLayer;
 		bar.transform.parent = guiCam.transform;
 		bar.transform.localPosition = new Vector3(x, ItemBar.YPOS, 10f);
 		bar.GetComponent<ItemBar>().itemBarType = type;
 		
-		GameObject num = new GameObject("ItemBarSafeNum", typeof(MeshFilter), typeof(MeshRenderer), typeof(Spritemap));
+		GameObject num = new GameObject("ItemBarSafeNum", typeof(MeshRenderer));
+		if (type == ItemBar.ItemBarType.SAFE) {
+			num.AddComponent<Spritemap>();
+		}
 		num.layer = GuiCamera.guiLayer;
 		num.transform.parent = bar.transform;
 		num.transform.localPosition = new Vector3(0f, 0f, -0.001f);

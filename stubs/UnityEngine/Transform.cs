@@ -112,9 +112,9 @@ namespace UnityEngine {
 			rotation = q * rotation;
 		}
 
-		/// <summary>Unity 4's obsolete form: turns angle degrees about the world axis through the own position.</summary>
+		/// <summary>Unity 4's obsolete form: turns angle radians (not degrees) about the world axis through the own position.</summary>
 		public void RotateAround(Vector3 axis, float angle) {
-			rotation = Quaternion.AngleAxis(angle, axis) * rotation;
+			rotation = Quaternion.AngleAxis(angle * Mathf.Rad2Deg, axis) * rotation;
 		}
 
 		/// <summary>Turns the forward (z) axis to the world point, up towards worldUp.</summary>
