@@ -9,6 +9,7 @@ public class Crosshair : MonoBehaviour {
 
 	void Awake() {
 		I = this;
+		GetComponent<Spritemap>().atlasName = "CROSSHAIR";
 	}
 
 	public void Show() {
