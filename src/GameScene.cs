@@ -44,7 +44,7 @@ public static class GameScene {
 		GameObject toplimit = Prefabs.Sprite("Toplimit", null, typeof(MeshFilter), typeof(Toplimit));
 		toplimit.tag = "GUIOverlay";
 		
-		BuildMenu(guiCam);
+		Scenes.BuildMenu<IngameMenu>("IngameMenu", 0.5f, guiCam).canBeToggled = true;
 		
 		Prefabs.Sprite("Aim", null, typeof(Aim));
 		new GameObject("StarFieldGame", typeof(ParticleSystem), typeof(StarFieldGame));
@@ -79,33 +79,5 @@ public static class GameScene {
 		GameObject fps = new GameObject("GUIFPS", typeof(GUIText));
 		fps.guiText.text = "FPS";
 		fps.guiText.enabled = false;
-	}
-	
-	/// <summary>
-	/// The pause menu, laid out as the title menu: GUIText positions are viewport coordinates and
-	/// item distances thousandths of the screen height.
-	/// </summary>
-	static void BuildMenu(GameObject guiCam) {
-		GameObject menu = new GameObject("IngameMenu", typeof(IngameMenu));
-		menu.transform.position = new Vector3(0.5f, 0.5f, 0);
-		
-		GameObject container = new GameObject("Container");
-		container.transform.parent = menu.transform;
-		container.transform.localPosition = Vector3.zero;
-		for (int i=0; i<2; i++) {
-			GameObject item = new GameObject("Item" + i);
-			item.transform.parent = container.transform;
-			item.transform.localPosition = new Vector3(0, -i * 70, 0);
-		}
-		
-		GameObject prototype = new GameObject("MenuItemPrototype", typeof(GUIText), typeof(GuiTextHandler));
-		prototype.transform.parent = menu.transform;
-		menu.transform.localScale = new Vector3(0.001f, 0.001f, 1);
-		
-		IngameMenu ingameMenu = menu.GetComponent<IngameMenu>();
-		ingameMenu.canBeToggled = true;
-		ingameMenu.container = container;
-		ingameMenu.menuItemPrototype = prototype;
-		ingameMenu.guiCam = guiCam;
 	}
 }

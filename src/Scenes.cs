@@ -44,4 +44,33 @@ public static class Scenes {
 			new GameObject("MsgUtils", typeof(MsgUtils));
 		}
 	}
+	
+	/// <summary>
+	/// A menu as AbstractMenu reads it: a container with two prototype items and the item
+	/// prototype. GUIText positions are viewport coordinates; the menu is scaled so that item
+	/// distances are in thousandths of the screen height.
+	/// </summary>
+	public static T BuildMenu<T>(string name, float y, GameObject guiCam) where T : AbstractMenu {
+		GameObject menu = new GameObject(name, typeof(T));
+		menu.transform.position = new Vector3(0.5f, y, 0);
+		
+		GameObject container = new GameObject("Container");
+		container.transform.parent = menu.transform;
+		container.transform.localPosition = Vector3.zero;
+		for (int i=0; i<2; i++) {
+			GameObject item = new GameObject("Item" + i);
+			item.transform.parent = container.transform;
+			item.transform.localPosition = new Vector3(0, -i * 70, 0);
+		}
+		
+		GameObject prototype = new GameObject("MenuItemPrototype", typeof(GUIText), typeof(GuiTextHandler));
+		prototype.transform.parent = menu.transform;
+		menu.transform.localScale = new Vector3(0.001f, 0.001f, 1);
+		
+		T m = menu.GetComponent<T>();
+		m.container = container;
+		m.menuItemPrototype = prototype;
+		m.guiCam = guiCam;
+		return m;
+	}
 }

@@ -34,32 +34,11 @@ public static class WorldmapScene {
 		AddItemBar(guiCam, "ItemBarInventar", ItemBar.ItemBarType.INVENTAR, -160f);
 		AddItemBar(guiCam, "ItemBarSafe", ItemBar.ItemBarType.SAFE, 160f);
 		
-		// GUIText positions are viewport coordinates; the menu is scaled so that item distances
-		// are in thousandths of the screen height.
-		GameObject menu = new GameObject("WorldMapMenu", typeof(WorldMapMenu));
-		menu.transform.position = new Vector3(0.5f, 0.55f, 0);
-		
-		GameObject container = new GameObject("Container");
-		container.transform.parent = menu.transform;
-		container.transform.localPosition = Vector3.zero;
-		for (int i=0; i<2; i++) {
-			GameObject item = new GameObject("Item" + i);
-			item.transform.parent = container.transform;
-			item.transform.localPosition = new Vector3(0, -i * 70, 0);
-		}
-		
-		GameObject prototype = new GameObject("MenuItemPrototype", typeof(GUIText), typeof(GuiTextHandler));
-		prototype.transform.parent = menu.transform;
-		menu.transform.localScale = new Vector3(0.001f, 0.001f, 1);
-		
-		WorldMapMenu worldMapMenu = menu.GetComponent<WorldMapMenu>();
-		worldMapMenu.canBeToggled = true;
-		worldMapMenu.container = container;
-		worldMapMenu.menuItemPrototype = prototype;
-		worldMapMenu.guiCam = guiCam;
+		WorldMapMenu menu = Scenes.BuildMenu<WorldMapMenu>("WorldMapMenu", 0.55f, guiCam);
+		menu.canBeToggled = true;
 		
 		GameObject input = new GameObject("InputWorldmap", typeof(InputWorldmap));
-		input.GetComponent<InputWorldmap>().menu = menu;
+		input.GetComponent<InputWorldmap>().menu = menu.gameObject;
 	}
 	
 	static void AddMapPoint(GameObject world, MAP_ID id, float x, float y) {

@@ -170,7 +170,7 @@ public class iTween : MonoBehaviour {
 			return;
 		}
 		GameObject receiver = args["oncompletetarget"] as GameObject;
-		if (receiver == null) {
+		if (ReferenceEquals(receiver, null)) {
 			receiver = gameObject;
 		}
 		if (args["oncompleteparams"] != null) {
