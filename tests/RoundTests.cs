@@ -1,0 +1,355 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The round loop (issues 5 and 6) in GRASSLAND: the falling piece, landing, pillowing, the safe,
+/// aiming and firing, items, enemies, winning and losing, and the order of the modes.
+/// </summary>
+public class RoundTests {
+
+	/// <summary>Notes the messages BlockField sends to desiredPosObserver.</summary>
+	public class FlagProbe : MonoBehaviour {
+		public List<string> flags = new List<string>();
+		public void FlagBlockSuccess() { flags.Add("success"); }
+		public void FlagBlockFailed() { flags.Add("failed"); }
+	}
+
+	/// <summary>A level script that notes the rounds and mode changes it hears of.</summary>
+	class ModeProbe : CoreScript {
+		public List<string> heard = new List<string>();
+		public override void NoticeNextRound(int round) { heard.Add("round " + round); }
+		public override void OnGameSimModeChangedEvent(GameSim.ModeChangeEvent m) { heard.Add(m.newMode.ToString()); }
+	}
+
+	static DropBlock Piece { get { return BlockField.currentBlock; } }
+	static Gun P1 { get { return GunUtils.I.FindByLabel("Player"); } }
+	static Gun P2 { get { return GunUtils.I.FindByLabel("Player2"); } }
+	static Gun Enemy { get { return GunUtils.I.FindByLabel("Enemy"); } }
+
+	/// <summary>GRASSLAND after its intro flight, the first piece falling.</summary>
+	static Play Grassland() {
+		Play play = new Play();
+		GameManager.GM.currentMap = MAP_ID.GRASSLAND;
+		Application.LoadLevel("GameScene");
+		play.Do("wait 0.1");
+		Until(() => GameSim.I.mode == MODE.MODE_BLOCK_FALL);
+		return play;
+	}
+
+	static void Until(System.Func<bool> done, float seconds = 20f) {
+		for (int i = 0; i < seconds * 60 && !done(); i++) {
+			Engine.Step();
+		}
+		Assert.True(done());
+	}
+
+	// The round's pieces dropped with Action held (each from column x when given), on to the aiming.
+	static void ToAiming(int x = -1) {
+		Input.SetKey("space", true);
+		DropBlock moved = null;
+		Until(() => {
+			if (x >= 0 && Piece != null && Piece != moved) {
+				moved = Piece;
+				Piece.SetPos(x, Piece.GetGY());
+				BlockField.I.UpdateGhost();
+			}
+			return GameSim.I.mode == MODE.MODE_WAIT;
+		});
+		Input.SetKey("space", false);
+		Engine.Step();
+	}
+
+	// The angle whose trajectory first hits the cell gx, gy.
+	static void AimAt(Gun g, int gx, int gy) {
+		for (int a = 1; a < GunUtils.I.gunAngles.Length; a++) {
+			g.SetAngle(a);
+			if (g.DrawTrajectory() == new Vector2(gx, gy)) {
+				return;
+			}
+		}
+		Assert.Fail(g.label + " can't hit " + gx + "," + gy);
+	}
+
+	static void Remove(Gun g) {
+		g.Remove();
+		Engine.Step();
+	}
+
+	[Fact]
+	public void PieceFallsMovesTurnsAndLandsAsTerrain() {
+		Play play = Grassland();
+		int gx = Piece.GetGX();
+		int gy = Piece.GetGY();
+		play.Do("wait 0.45");
+		Assert.Equal(gy - 1, Piece.GetGY());
+		play.Do("hold left", "wait 0.05", "release left");
+		Assert.Equal(gx - 1, Piece.GetGX());
+		int[][] shape = Piece.shape;
+		play.Do("up");
+		Assert.Equal(MathUtils.Rotate2DArray(shape), Piece.shape);
+		// the ghost shows where it lands: right on the terrain
+		Block ghost = GameObject.Find("Ghost").GetComponent<Block>();
+		Assert.Equal(Piece.GetGX(), ghost.gx);
+		Assert.False(BlockField.I.CanMove(0, ghost.gy - Piece.GetGY() - 1));
+		Assert.True(BlockField.I.CanMove(0, ghost.gy - Piece.GetGY()));
+		shape = Piece.shape;
+		DropBlock falling = Piece;
+		play.Do("hold space");
+		Until(() => Piece != falling);
+		play.Do("release space");
+		for (int i = 0; i < shape.Length; i++) {
+			for (int j = 0; j < shape[i].Length; j++) {
+				Block b = BlockField.GetBlockFromCell(ghost.gx + i, ghost.gy + j);
+				Assert.Equal(shape[i][j] >= 1, b != null && b.fromUser && b.GetComponent<TerrainBlock>() != null);
+			}
+		}
+	}
+
+	[Fact]
+	public void MovesAndTurnsAreRefusedAtEdgesTerrainAndCharacters() {
+		Grassland();
+		Piece.shape = new int[][] { new int[] {1,1,1,1} };
+		Piece.SetPos(0, 10);
+		BlockField.I.MoveLeft();
+		BlockField.I.RotateRight();	// lying it would reach over the left edge
+		Assert.Equal(0, Piece.GetGX());
+		Assert.Single(Piece.shape);
+		Piece.SetPos(39, 10);
+		BlockField.I.MoveRight();
+		Assert.Equal(39, Piece.GetGX());
+		Piece.SetPos(3, 9);	// on the tree's crown
+		BlockField.I.MoveDown();
+		Assert.Equal(9, Piece.GetGY());
+		Piece.SetPos(5, 6);	// right of the crown
+		BlockField.I.MoveLeft();
+		Assert.Equal(5, Piece.GetGX());
+		Piece.SetPos(6, 6);	// left of the player
+		BlockField.I.MoveRight();
+		Assert.Equal(6, Piece.GetGX());
+	}
+
+	[Fact]
+	public void LandingOnDesiredPosSucceedsElsewhereFails() {
+		Play play = Grassland();
+		FlagProbe probe = new GameObject("Observer").AddComponent<FlagProbe>();
+		BlockField.BF.desiredPosObserver = probe.gameObject;
+		BlockField.BF.desiredPos = new Vector2(30, 10);
+		int top = Piece.GetGY();
+		DropBlock piece = Piece;
+		int landing = GameObject.Find("Ghost").GetComponent<Block>().gy;
+		play.Do("hold space");
+		Until(() => Piece.GetGY() == landing);
+		play.Do("release space");
+		Until(() => probe.flags.Count == 1);
+		Assert.Equal("failed", probe.flags[0]);
+		// the piece tries again from the top
+		Assert.Same(piece, Piece);
+		Assert.Equal(top, Piece.GetGY());
+		Block ghost = GameObject.Find("Ghost").GetComponent<Block>();
+		BlockField.BF.desiredPos = new Vector2(ghost.gx, ghost.gy);
+		play.Do("hold space");
+		Until(() => probe.flags.Count == 2);
+		play.Do("release space");
+		Assert.Equal("success", probe.flags[1]);
+		Assert.Equal(Vector2.one, BlockField.BF.desiredPos);
+	}
+
+	[Fact]
+	public void SafeStoresThePieceGivesItBackAndKeepsItForTheNextStart() {
+		Play play = Grassland();
+		DropBlock first = Piece;
+		int tileID = first.tileID;
+		int width = first.GetShapeWidth();
+		play.Do("x", "wait 1");
+		Assert.Equal(tileID, ItemBar.SAFE.safeData[0].tileID);
+		Assert.NotNull(Piece);
+		Assert.NotSame(first, Piece);
+		play.Do("1", "wait 1");
+		Assert.Null(ItemBar.SAFE.safeData[0]);
+		// it comes back as the next piece
+		DropBlock second = Piece;
+		play.Do("hold space");
+		Until(() => Piece != null && Piece != second);
+		play.Do("release space");
+		Assert.Equal(tileID, Piece.tileID);
+		Assert.Equal(width, Piece.GetShapeWidth());
+		play.Do("x", "wait 1");
+		GameManager.RestartLevel();
+		Assert.Contains("scene GameScene", play.Do("wait 0.1"));
+		Assert.True(GameManager.GM.restarted);
+		Assert.Equal(tileID, ItemBar.SAFE.safeData[0].tileID);
+		Assert.Null(ItemBar.SAFE.safeData[1]);
+	}
+
+	[Fact]
+	public void FullSafeRefusesAStore() {
+		Play play = Grassland();
+		for (int i = 0; i < ItemBar.MAX_SLOTS; i++) {
+			DropBlock piece = Piece;
+			play.Do("x");
+			Until(() => Piece != null && Piece != piece);
+		}
+		DropBlock last = Piece;
+		play.Do("x", "wait 1");
+		Assert.Same(last, Piece);
+		Assert.DoesNotContain(null, ItemBar.SAFE.safeData);
+	}
+
+	[Fact]
+	public void AimCycleAndFireCrackTheRockThenTheCrateAboveFalls() {
+		Play play = Grassland();
+		Remove(Enemy);
+		Item.PickItemAt(10, 6).GetComponent<Item>().Remove();
+		ToAiming();
+		Assert.Same(P1, GunUtils.I.current);
+		play.Do("right");
+		Assert.Same(P2, GunUtils.I.current);
+		Assert.Equal(P2.transform.position.x - 0.5f, GunUtils.I.crosshair.transform.position.x);
+		play.Do("left");
+		Assert.Same(P1, GunUtils.I.current);
+		int angle = P1.GetAngleID();
+		play.Do("hold down", "wait 0.1", "release down");
+		Assert.True(P1.GetAngleID() < angle);
+		AimAt(P1, 12, 6);
+		Assert.Equal(new Vector2(11.5f, 6.5f), (Vector2)Aim.I.transform.position);
+		P2.Mute();
+		Block rock = BlockField.GetBlockFromCell(12, 6);
+		play.Do("space");
+		Assert.Equal(MODE.MODE_PROCESS_BULLETS, GameSim.I.mode);
+		Assert.Same(P1, Bullet.bullets[0].owner);
+		Until(() => GameSim.I.mode == MODE.MODE_MOVE_GUNS);
+		// power 2 of hp 4: cracked
+		Assert.Equal(2, rock.hp);
+		Assert.NotNull(rock.damage);
+		Until(() => GameSim.I.mode == MODE.MODE_BLOCK_FALL);
+		ToAiming();
+		AimAt(P1, 12, 6);
+		P2.Mute();
+		play.Do("space");
+		Until(() => GameSim.I.mode == MODE.MODE_MOVE_GUNS);
+		Assert.Equal(22, BlockField.GetCell(12, 6).tileID);
+		Assert.Equal(BLOCK_TYPE.NONE, BlockField.GetCell(12, 7).type);
+	}
+
+	[Fact]
+	public void TntExplodesItsShapeAndTheFuseBurnsAlong() {
+		Play play = Grassland();
+		Remove(Enemy);
+		ToAiming(30);
+		P1.Mute();
+		AimAt(P2, 21, 6);
+		play.Do("space");
+		Until(() => GameSim.I.mode != MODE.MODE_PROCESS_BULLETS);
+		// the fuse 21,6 and 20,6, the TNT 19,6 and its diamond of radius 2 around it
+		foreach (Vector2 c in new Vector2[] { new Vector2(21, 6), new Vector2(20, 6), new Vector2(19, 6), new Vector2(19, 4), new Vector2(18, 5), new Vector2(20, 5) }) {
+			Assert.Equal(BLOCK_TYPE.NONE, BlockField.GetCell((int)c.x, (int)c.y).type);
+		}
+		Assert.Equal(BLOCK_TYPE.STANDARD, BlockField.GetCell(22, 5).type);
+	}
+
+	[Fact]
+	public void ShotItemGoesToTheBarAndUpgradesTheGunItFallsOn() {
+		Play play = Grassland();
+		Remove(Enemy);
+		ToAiming();
+		P2.Mute();
+		AimAt(P1, 10, 6);
+		play.Do("space");
+		Until(() => GameSim.I.mode == MODE.MODE_MOVE_GUNS);
+		Assert.Null(Item.PickItemAt(10, 6));
+		Assert.Equal(2, ItemBar.INVENTAR.data[0].tileID);
+		Until(() => GameSim.I.mode == MODE.MODE_BLOCK_FALL);
+		Assert.True(Piece.isItem);
+		Assert.Equal(2, Piece.tileID);
+		int power = P1.GetPower();
+		DropBlock item = Piece;
+		Piece.SetPos(P1.GetGX(), Piece.GetGY());
+		play.Do("hold space");
+		Until(() => Piece != item);
+		play.Do("release space");
+		Assert.Equal(power + 1, P1.GetPower());
+	}
+
+	[Fact]
+	public void EnemyWakesInRangeAimsFiresAndIsLostWhenItsSupportIsShot() {
+		Play play = Grassland();
+		Gun enemy = Enemy;
+		Assert.False(enemy.active);
+		int angle = enemy.GetAngleID();
+		ToAiming();
+		Until(() => enemy.active && !enemy.lockShotMode && BlockField.I.objectsToWait.Count == 0, 5);
+		Assert.NotEqual(angle, enemy.GetAngleID());
+		Assert.InRange(enemy.DrawTrajectory().x, P1.GetGX(), P2.GetGX());
+		P1.Mute();
+		AimAt(P2, 18, 5);
+		play.Do("space");
+		Until(() => Bullet.bullets.Count > 0 && Bullet.bullets[0].owner == enemy);
+		Until(() => GameSim.I.mode == MODE.MODE_MOVE_GUNS);
+		Assert.DoesNotContain(enemy, GunUtils.I.guns);
+	}
+
+	[Fact]
+	public void ShootingTheGoalEndsTheLevel() {
+		Play play = Grassland();
+		Remove(Enemy);
+		ToAiming(30);
+		P1.Mute();
+		AimAt(P2, 23, 6);
+		Assert.Contains("scene WorldmapScene", play.Do("space", "wait 4"));
+	}
+
+	[Fact]
+	public void LosingThePlayersRestartsTheLevel() {
+		Play play = Grassland();
+		foreach (Gun g in new Gun[] { P1, P2 }) {
+			g.Hit(9, Enemy);
+			g.Hit(9, Enemy);
+		}
+		Input.SetKey("space", true);
+		Assert.Contains("scene GameScene", play.Do("wait 3"));
+		Assert.True(GameManager.GM.restarted);
+	}
+
+	[Fact]
+	public void OpposingCharactersClash() {
+		Play play = Grassland();
+		Remove(P2);
+		Gun enemy = Enemy;
+		enemy.b.SetPos(7, 8);
+		enemy.b.AdaptOldPos();
+		ToAiming();
+		// each took the other's hp as damage: the enemy is gone, the player hurt
+		Assert.DoesNotContain(enemy, GunUtils.I.guns);
+		Assert.InRange(P1.GetHP(), 1, 2);
+	}
+
+	[Fact]
+	public void ModesOfARoundInOrder() {
+		Play play = new Play();
+		GameManager.GM.currentMap = MAP_ID.GRASSLAND;
+		Application.LoadLevel("GameScene");
+		play.Do("wait 0.1");
+		ModeProbe probe = BlockLevel.BL.gameObject.AddComponent<ModeProbe>();
+		Until(() => GameSim.I.mode == MODE.MODE_BLOCK_FALL);
+		ToAiming();
+		play.Do("space");
+		Until(() => GameSim.I.mode == MODE.MODE_BLOCK_FALL);
+		Assert.Equal(new string[] { "round 1", "MODE_NEXTROUND", "MODE_SET_BLOCKS", "MODE_BLOCK_FALL", "MODE_PROCESS_PILLOWING",
+			"MODE_SET_BLOCKS", "MODE_BLOCK_FALL", "MODE_PROCESS_PILLOWING", "MODE_WAIT", "MODE_PROCESS_BULLETS",
+			"MODE_PROCESS_PILLOWING", "MODE_MOVE_GUNS", "round 2", "MODE_NEXTROUND", "MODE_SET_BLOCKS", "MODE_BLOCK_FALL" }, probe.heard);
+	}
+
+	[Fact]
+	public void SecureInsertionWaitsForAction() {
+		Play play = Grassland();
+		BlockField.I.useSecureInsertion = true;
+		DropBlock piece = Piece;
+		play.Do("hold space");
+		Until(() => BlockField.I.waitingForSecureInsertion);
+		play.Do("release space", "wait 1");
+		Assert.Same(piece, Piece);
+		play.Do("space");
+		Until(() => Piece != piece, 1);
+	}
+}
