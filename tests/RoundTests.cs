@@ -211,10 +211,11 @@ public class RoundTests {
 		int angle = P1.GetAngleID();
 		play.Do("hold down", "wait 0.1", "release down");
 		Assert.True(P1.GetAngleID() < angle);
-		AimAt(P1, 12, 6);
-		Assert.Equal(new Vector2(11.5f, 6.5f), (Vector2)Aim.I.transform.position);
+		// a flat shot reaches the rock from the side; the arcs come down on the crate on top of it
+		AimAt(P1, 11, 6);
+		Assert.Equal(new Vector2(10.5f, 6.5f), (Vector2)Aim.I.transform.position);
 		P2.Mute();
-		Block rock = BlockField.GetBlockFromCell(12, 6);
+		Block rock = BlockField.GetBlockFromCell(11, 6);
 		play.Do("space");
 		Assert.Equal(MODE.MODE_PROCESS_BULLETS, GameSim.I.mode);
 		Assert.Same(P1, Bullet.bullets[0].owner);
@@ -224,12 +225,12 @@ public class RoundTests {
 		Assert.NotNull(rock.damage);
 		Until(() => GameSim.I.mode == MODE.MODE_BLOCK_FALL);
 		ToAiming();
-		AimAt(P1, 12, 6);
+		AimAt(P1, 11, 6);
 		P2.Mute();
 		play.Do("space");
 		Until(() => GameSim.I.mode == MODE.MODE_MOVE_GUNS);
-		Assert.Equal(22, BlockField.GetCell(12, 6).tileID);
-		Assert.Equal(BLOCK_TYPE.NONE, BlockField.GetCell(12, 7).type);
+		Assert.Equal(22, BlockField.GetCell(11, 6).tileID);
+		Assert.Equal(BLOCK_TYPE.NONE, BlockField.GetCell(11, 7).type);
 	}
 
 	[Fact]
