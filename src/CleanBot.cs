@@ -119,7 +119,7 @@ public class CleanBot : MonoBehaviour
             }
             else
             {
-                g.MoveRight();
+                g.MoveLeft();
             }
         }
         else
@@ -145,8 +145,16 @@ public class CleanBot : MonoBehaviour
         iTween.MoveBy(faceGO, iTween.Hash("x", 0.3f * g.dir,
                                             "time", 1,
                                             "easetype", "linear",
-                                            "oncomplete", "OnAniComplete",
+                                            "oncomplete", "AniComplete",
                                             "oncompletetarget", this.gameObject));
+    }
+    // iTween calls methods by name, so the delegate is run from here.
+    void AniComplete()
+    {
+        if (OnAniComplete != null)
+        {
+            OnAniComplete();
+        }
     }
 
     int talkCnt;

@@ -19,7 +19,8 @@ public class CoreScript : MonoBehaviour {
 	public bool camAnimationRunning;
 	public bool scriptInAction;
 	public bool lockComputerPosUpdate;
-	// Row the computer hovers at: a few rows above the player's start.
+	// Row the computer hovers at: seven rows above the player's start, so its third drone (two rows
+	// lower) starts above the stone village's rocks.
 	public int computerStartY;
 	// Runs after the player confirms a ComputerSays bubble.
 	public System.Action confirmationCallback;
@@ -71,7 +72,7 @@ public class CoreScript : MonoBehaviour {
 		}
 		computer = BoardComputer.I;
 		if (player != null) {
-			computerStartY = player.GetGY() + 5;
+			computerStartY = player.GetGY() + 7;
 		}
 		speechBubble1 = GameObject.Find("SpeechBubble1");
 		speechBubble2 = GameObject.Find("SpeechBubble2");

@@ -63,6 +63,14 @@ public static class GameScene {
 			new GameObject("SpeechBubble" + i, typeof(GUIText), typeof(GuiSpeechBubble), typeof(GuiSpeechBubbleFollow));
 		}
 		
+		// The ship's board computer (BoardComputer.I), a fixed screen on the wall of the cargo hold.
+		if (GameManager.GetCurrentMapInfo().themeID == THEME_ID.DeepSpace) {
+			GameObject computer = (GameObject)Object.Instantiate(Resources.Load(GunUtils.PATH + "BoardComputer"));
+			computer.GetComponent<BoardComputer>().gx = 4;
+			computer.GetComponent<BoardComputer>().gy = 15;
+			computer.transform.position = new Vector3(4, 15, BlockField.GetLayer(LAYER.COMPUTER));
+		}
+		
 		// The ship's textured quads, which the space levels tint and fade.
 		new GameObject("PreAlphaText", typeof(MeshFilter), typeof(MeshRenderer));
 		GameObject pressSpaceBar = new GameObject("PressSpaceBar", typeof(MeshRenderer), typeof(AudioSource));

@@ -43,6 +43,10 @@ public class GameSim : MonoBehaviour {
 	bool afterShots;
 	float stepTimer;
 	float busySince;
+	// Something burnt (TNT) while a level script held the loop (mode and nextMode WAIT): once it is
+	// gone the field settles in PROCESS_PILLOWING, then the hold goes on (SpaceShip waits for that).
+	bool holdBurnt;
+	bool resumeHold;
 
 	void Awake() {
 		I = this;
@@ -97,12 +101,16 @@ public class GameSim : MonoBehaviour {
 		// An object destroyed while it held the loop (a gunner shot while aiming) holds it no more.
 		BlockField.I.objectsToWait.RemoveAll(go => go == null);
 		if (BlockField.I.objectsToWait.Count > 0) {
+			holdBurnt |= mode == MODE.MODE_WAIT && nextMode == MODE.MODE_WAIT && !aiming;
 			return;
 		}
 		switch (mode) {
 			case MODE.MODE_WAIT:
 				if (nextMode != MODE.MODE_WAIT) {
 					UpdateMode();
+				} else if (holdBurnt && !aiming) {
+					SetMode(MODE.MODE_PROCESS_PILLOWING);
+					resumeHold = true;
 				}
 				break;
 			case MODE.MODE_NEXTROUND:
@@ -146,6 +154,8 @@ public class GameSim : MonoBehaviour {
 	/// </summary>
 	void ModeChanged() {
 		lastMode = mode;
+		holdBurnt = false;
+		resumeHold = false;
 		stepTimer = 0f;
 		InputGame.I.StopInput();
 		if (aiming && mode != MODE.MODE_WAIT) {
@@ -157,6 +167,7 @@ public class GameSim : MonoBehaviour {
 			RequestPillowing();
 		} else if (mode == MODE.MODE_NEXTROUND) {
 			round++;
+			ScrollWithPlayer();
 			if (CoreScript.I != null) {
 				CoreScript.I.NoticeNextRound(round);
 			}
@@ -165,6 +176,23 @@ public class GameSim : MonoBehaviour {
 			ModeChangeEvent e = new ModeChangeEvent();
 			e.newMode = mode;
 			CoreScript.I.OnGameSimModeChangedEvent(e);
+		}
+	}
+
+	/// <summary>
+	/// A map wider than the window scrolls on with the player: at a new round the window, and the
+	/// camera with it, moves right so the player stands a quarter into it, at most to the map's end.
+	/// The space ship's script places its window itself.
+	/// </summary>
+	void ScrollWithPlayer() {
+		Gun player = GunUtils.I.FindByLabel("Player");
+		if (player == null || GameManager.GM.currentMap == MAP_ID.SPACE_SHIP) {
+			return;
+		}
+		int x = Mathf.Min(player.GetGX() - BlockField.GetGridWidth() / 4, BlockLevel.grid.GetLength(0) - BlockField.GetGridWidth());
+		if (x > BlockField.GetGridX()) {
+			Camera.main.transform.position += new Vector3(x - BlockField.GetGridX(), 0, 0);
+			BlockField.gridPos.x = x;
 		}
 	}
 
@@ -314,7 +342,9 @@ public class GameSim : MonoBehaviour {
 		if (moved || physic.IsPillowing() || GunsBusy()) {
 			return;
 		}
-		if (afterShots) {
+		if (resumeHold) {
+			SetMode(MODE.MODE_WAIT);
+		} else if (afterShots) {
 			afterShots = false;
 			if (stayInShotMode) {
 				StartAiming();

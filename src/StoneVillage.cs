@@ -158,7 +158,7 @@ public class StoneVillage : CoreScript {
 
 		bool newEnemiesFound = false;
 
-		if (!scriptInAction && m.newMode == MODE.MODE_NEXTROUND) {
+		if (!scriptInAction && !isSafeTutRunning && m.newMode == MODE.MODE_NEXTROUND) {
 			newEnemiesFound = CheckActivatedEnemies();
 		}
 
@@ -228,9 +228,9 @@ public class StoneVillage : CoreScript {
 				int x = captain.GetGX();
 				int y = captain.GetGY()-1;
 				
-				// Removes the green tiles near the landing spot: the fixed column 90 and the two
-				// cells left of the captain. KillGreen skips cells that hold something else.
-				KillGreen(90, y);
+				// Removes the green tiles near the landing spot: the cell under the captain and the
+				// two cells left of him. KillGreen skips cells that hold something else.
+				KillGreen(x, y);
 				KillGreen(captain.GetGX()-1, y+1);
 				KillGreen(captain.GetGX()-1, y);
 				
@@ -389,7 +389,7 @@ public class StoneVillage : CoreScript {
 	public override void NoticeGunRemoved(string label) {
 
 
-		if (label == "Wutzi_hided") {
+		if (label == "Wutzi") {
 
 			computer.SetMood(BoardComputer.MOOD.SAD);
 			ComputerSays("computer.wutzilost", true, GuiSpeechBubble.TipMode.LEFT);

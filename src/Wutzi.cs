@@ -41,6 +41,7 @@ public class Wutzi : MonoBehaviour {
 	void Awake () {
 		b = GetComponent<Block>();
 		g = GetComponent<Gun>();
+		g.isEnemy = false;
 		g.active = false;
 		g.canFire = false;
 		g.isSelectable = false;
