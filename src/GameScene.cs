@@ -40,6 +40,17 @@ public static class GameScene {
 		safe.transform.position = new Vector3(221f, 262f, 0);
 		safe.tag = "GUIOverlay";
 		Prefabs.Sprite("ItemBarSafeNum", safe.transform);
+		// A touch button over each safe slot (27 apart from -123, as ItemBar lays them out), a slot wide on the GUI camera's screen.
+		float slotPixels = 24f * Screen.height / (2f * guiCam.camera.orthographicSize);
+		for (int i=1; i<=ItemBar.MAX_SLOTS; i++) {
+			GameObject button = new GameObject("SafeButton" + i, typeof(SafeButton));
+			button.transform.parent = safe.transform;
+			button.transform.localPosition = new Vector3(-123f + (i - 1) * 27f, 0, 0);
+			SafeButton sb = button.GetComponent<SafeButton>();
+			sb.num = i;
+			sb.touchCamera = guiCam.camera;
+			sb.touchSize = new Vector2(slotPixels, slotPixels);
+		}
 		new GameObject("ItemBarText", typeof(GUIText), typeof(ItemBarText));
 		GameObject toplimit = Prefabs.Sprite("Toplimit", null, typeof(MeshFilter), typeof(Toplimit));
 		toplimit.tag = "GUIOverlay";

@@ -183,6 +183,18 @@ public class RoundTests {
 	}
 
 	[Fact]
+	public void TouchOnASafeSlotGivesItsPieceBack() {
+		Play play = Grassland();
+		play.Do("x", "wait 1");
+		ItemBarBlock stored = ItemBar.SAFE.safeData[0];
+		Input.touches.Add(GameObject.Find("GUICamera 2").camera.WorldToScreenPoint(stored.transform.position));
+		Engine.Step();
+		Input.touches.Clear();
+		Assert.Null(ItemBar.SAFE.safeData[0]);
+		Assert.Contains(stored, ItemBar.INVENTAR.data);
+	}
+
+	[Fact]
 	public void FullSafeRefusesAStore() {
 		Play play = Grassland();
 		for (int i = 0; i < ItemBar.MAX_SLOTS; i++) {
