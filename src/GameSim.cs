@@ -97,6 +97,11 @@ public class GameSim : MonoBehaviour {
 			if (physic.IsPillowing()) {
 				physic.Check();
 			}
+			// A gun sped up by an item walks its further steps on its own.
+			Gun speedGun = GunUtils.I.speedGun;
+			if (speedGun != null && !speedGun.busy) {
+				speedGun.NextSpeedStep();
+			}
 		}
 		// An object destroyed while it held the loop (a gunner shot while aiming) holds it no more.
 		BlockField.I.objectsToWait.RemoveAll(go => go == null);
@@ -154,6 +159,7 @@ public class GameSim : MonoBehaviour {
 	/// </summary>
 	void ModeChanged() {
 		lastMode = mode;
+		busySince = Time.time;
 		holdBurnt = false;
 		resumeHold = false;
 		stepTimer = 0f;
@@ -165,6 +171,8 @@ public class GameSim : MonoBehaviour {
 			InputGame.I.StartBlockFallInput();
 		} else if (mode == MODE.MODE_PROCESS_PILLOWING) {
 			RequestPillowing();
+		} else if (mode == MODE.MODE_MOVE_GUNS) {
+			BlockField.I.currentMoveCounter = numMovesPerRound;
 		} else if (mode == MODE.MODE_NEXTROUND) {
 			round++;
 			ScrollWithPlayer();
@@ -349,7 +357,6 @@ public class GameSim : MonoBehaviour {
 			if (stayInShotMode) {
 				StartAiming();
 			} else {
-				BlockField.I.currentMoveCounter = numMovesPerRound;
 				SetMode(MODE.MODE_MOVE_GUNS);
 			}
 		} else if (blocksLeft > 0 || !ItemBar.INVENTAR.IsEmpty()) {

@@ -285,6 +285,26 @@ public class RoundTests {
 	}
 
 	[Fact]
+	public void SpeedItemWalksTheGunItsMovesThenItsTrajectoryShowsAgain() {
+		Play play = Grassland();
+		// a speed item (5) comes as the round's second piece
+		ItemBar.INVENTAR.AddItem(5, true);
+		DropBlock first = Piece;
+		play.Do("hold space");
+		Until(() => Piece != first);
+		play.Do("release space");
+		Assert.True(Piece.isItem);
+		int gx = P1.GetGX();
+		Piece.SetPos(gx, Piece.GetGY());
+		ToAiming();
+		// the speed item's three moves in a row, up over the item at 10,6
+		Until(() => GunUtils.I.speedGun == null, 3);
+		Assert.Equal(gx + 3, P1.GetGX());
+		Until(() => GameSim.I.mode == MODE.MODE_WAIT && !P1.busy, 3);
+		Assert.Contains(P1.GetComponentInChildren<Trajectory>().pixel, px => px.renderer.enabled);
+	}
+
+	[Fact]
 	public void EnemyWakesInRangeAimsFiresAndIsLostWhenItsSupportIsShot() {
 		Play play = Grassland();
 		Gun enemy = Enemy;

@@ -92,28 +92,35 @@ public class SpaceShipTests {
 		Drop("Well done!");
 		play.Do("space");
 
-		// One shot collects the armor at 13,9, dropped on the player it upgrades him; a second shot
-		// collects the ammo at 14,8, which follows in the next round.
+		// One shot collects the armor at 13,9; each round's gun moves walk the player three steps
+		// right (to 12,10, then 15,9, then 18,10). Dropped on him the armor upgrades him; a second
+		// shot collects the ammo at 14,8, which follows in the next round.
 		Confirm("what about those items up there?", "Aim with up and down", "Shoot our own cargo?");
 		WaitFor("Trust me. Hit them!");
 		Aim(6);
 		play.Do("space");
 		Confirm("Got it! Items make you stronger.", "Collected items wait in the bar", "Use an item to upgrade your gun.");
 		WaitForPiece();
-		Move("left", 10);
+		Move("left", 7);
 		Drop("Armor: you can take more hits.");
-		Aim(7);
+		Aim(3);
 		play.Do("space");
 		WaitForPiece();
-		Move("left", 7);
+		Move("left", 4);
 		Drop("Ammo: your shots hit harder.");
 		play.Do("space");
 		Confirm("Hurry up, soldier!");
 
-		// The drone dodges the shot at angle 15, which sets off the TNT behind it: the hull breach.
+		// From 18,10 a shot that hits the hull is a miss and may be tried again; the shot at angle 12
+		// over the drone sets off the TNT at 27,7: the hull breach.
 		WaitFor("A drone broke loose!");
 		Confirm("Shoot it down!", "Poor little drone...");
+		Gun player = GunUtils.I.FindByLabel("Player");
+		Assert.Equal(new Vector2(18, 10), new Vector2(player.GetGX(), player.GetGY()));
 		Aim(15);
+		play.Do("space");
+		Confirm("You hit the ship, not the drone!");
+		Aim(12);
 		play.Do("space");
 		Confirm("Careful, that was TNT!", "Hull breach!");
 		Confirm("fill the gap with a block!");
