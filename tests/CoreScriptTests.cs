@@ -24,17 +24,9 @@ public class CoreScriptTests {
 		}
 	}
 
-	static Play InLevel(MAP_ID map) {
-		Play play = new Play();
-		GameManager.GM.currentMap = map;
-		Application.LoadLevel("GameScene");
-		play.Do("wait 0.5");
-		return play;
-	}
-
 	[Fact]
 	public void HandlersRunInOrderWithTheSharedFieldsFound() {
-		Play play = InLevel(MAP_ID.TRAINING);
+		Play play = Play.InLevel(MAP_ID.TRAINING, 0.5f);
 		Assert.IsType<Training>(CoreScript.I);
 		// added at run time by name as BlockLevel adds the map's script
 		ProbeScript probe = (ProbeScript)BlockLevel.BL.gameObject.AddComponent(typeof(ProbeScript));
@@ -46,7 +38,7 @@ public class CoreScriptTests {
 
 	[Fact]
 	public void BubbleWaitsForActionOnlyWhenConfirmationIsRequired() {
-		Play play = InLevel(MAP_ID.TRAINING);
+		Play play = Play.InLevel(MAP_ID.TRAINING, 0.5f);
 		GameObject bubble = GameObject.Find("SpeechBubble1");
 		GameObject speaker = new GameObject("Speaker");
 		ScriptUtils.PrepareBubble(bubble, "Hello", GuiSpeechBubble.TipMode.LEFT, speaker);
@@ -68,7 +60,7 @@ public class CoreScriptTests {
 
 	[Fact]
 	public void ShortFormKeepsTheLastSpeakerAndConfirmation() {
-		Play play = InLevel(MAP_ID.TRAINING);
+		Play play = Play.InLevel(MAP_ID.TRAINING, 0.5f);
 		Vector3 view = Camera.main.transform.position;
 		GameObject left = new GameObject("Left");
 		left.transform.position = view + new Vector3(-3, 0, 10);

@@ -7,18 +7,9 @@ using Xunit;
 /// </summary>
 public class IngameMenuTests {
 
-	/// <summary>Starts at the title, enters GRASSLAND and lets the intro flight end.</summary>
-	static Play InLevel(bool demo = false) {
-		Play play = new Play(demo);
-		GameManager.GM.currentMap = MAP_ID.GRASSLAND;
-		Application.LoadLevel("GameScene");
-		play.Do("wait 5");
-		return play;
-	}
-
 	[Fact]
 	public void EscapePausesAndShowsTheEntries() {
-		Play play = InLevel();
+		Play play = Play.InLevel(MAP_ID.GRASSLAND);
 		Assert.Contains("scene GameScene", play.output.ToString());
 		play.Do("escape");
 		string menu = play.Show("IngameMenu/Container/");
@@ -32,7 +23,7 @@ public class IngameMenuTests {
 
 	[Fact]
 	public void ContinueResumes() {
-		Play play = InLevel();
+		Play play = Play.InLevel(MAP_ID.GRASSLAND);
 		play.Do("escape", "space");
 		Assert.False(GameManager.GM.Pause);
 		Assert.Equal(1f, Time.timeScale);
@@ -41,7 +32,7 @@ public class IngameMenuTests {
 
 	[Fact]
 	public void WorldMapFadesAndLoadsTheWorldMap() {
-		Play play = InLevel();
+		Play play = Play.InLevel(MAP_ID.GRASSLAND);
 		string output = play.Do("escape", "down", "space", "wait 0.5");
 		Assert.DoesNotContain("scene WorldmapScene", output);
 		Assert.Contains("scene WorldmapScene", play.Do("wait 1"));
@@ -49,20 +40,20 @@ public class IngameMenuTests {
 
 	[Fact]
 	public void MainMenuLoadsTheTitle() {
-		Play play = InLevel();
+		Play play = Play.InLevel(MAP_ID.GRASSLAND);
 		Assert.Contains("scene TitleMenu", play.Do("escape", "down", "down", "space", "wait 1.5"));
 	}
 
 	[Fact]
 	public void QuitEndsThePlayer() {
-		Play play = InLevel();
+		Play play = Play.InLevel(MAP_ID.GRASSLAND);
 		play.Do("escape", "up", "space");
 		Assert.True(Engine.QuitRequested);
 	}
 
 	[Fact]
 	public void DemoMenuHasWorldmapWithTheFlyIn() {
-		Play play = InLevel(true);
+		Play play = Play.InLevel(MAP_ID.GRASSLAND, 5f, true);
 		play.Do("escape");
 		string menu = play.Show("IngameMenu/Container/");
 		Assert.Contains("text=\"<CONTINUE>\"", menu);

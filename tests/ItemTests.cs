@@ -8,14 +8,6 @@ using Xunit;
 /// </summary>
 public class ItemTests {
 
-	static Play InLevel() {
-		Play play = new Play();
-		GameManager.GM.currentMap = MAP_ID.GRASSLAND;
-		Application.LoadLevel("GameScene");
-		play.Do("wait 5");
-		return play;
-	}
-
 	static Gun Player() {
 		return GunUtils.I.FindByLabel("Player");
 	}
@@ -26,7 +18,7 @@ public class ItemTests {
 
 	[Fact]
 	public void DestroyedBlockDropsAnItemThatAShotCollectsIntoTheInventory() {
-		Play play = InLevel();
+		Play play = Play.InLevel(MAP_ID.GRASSLAND);
 		int before = Item.items.Count;
 		// Crates, ore, wood and trees drop an item by chance; they are shot until one does.
 		for (int x = 0; x < BlockField.GetGridWidth() && Item.items.Count == before; x++) {
@@ -53,7 +45,7 @@ public class ItemTests {
 
 	[Fact]
 	public void UpgradeItemRaisesTheGunsValuesOnlyWhereAllowed() {
-		InLevel();
+		Play.InLevel(MAP_ID.GRASSLAND);
 		Gun player = Player();
 		int power = player.GetPower();
 		int hp = player.GetHP();
@@ -70,7 +62,7 @@ public class ItemTests {
 
 	[Fact]
 	public void TntDestroysItsShape() {
-		Play play = InLevel();
+		Play play = Play.InLevel(MAP_ID.GRASSLAND);
 		int tx = 0, ty = 0;
 		for (int x = 0; x < BlockField.GetGridWidth(); x++) {
 			for (int y = 0; y < BlockField.GetGridHeight(); y++) {
@@ -96,7 +88,7 @@ public class ItemTests {
 
 	[Fact]
 	public void CollectingTheGoalItemSavesAndReturnsToTheWorldMap() {
-		Play play = InLevel();
+		Play play = Play.InLevel(MAP_ID.GRASSLAND);
 		Block goal = Item.items.First(i => i.GetComponent<Item>().goalType == GOAL_TYPE.PRIMARY).GetComponent<Block>();
 		goal.Hit(1, Player());
 		Assert.Contains("scene WorldmapScene", play.Do("wait 3"));

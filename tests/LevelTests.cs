@@ -6,15 +6,6 @@ using Xunit;
 /// </summary>
 public class LevelTests {
 
-	/// <summary>Starts at the title, enters the map and lets the intro flight end.</summary>
-	static Play InLevel(MAP_ID map) {
-		Play play = new Play();
-		GameManager.GM.currentMap = map;
-		Application.LoadLevel("GameScene");
-		play.Do("wait 5");
-		return play;
-	}
-
 	[Fact]
 	public void GrasslandLoads() {
 		Play play = new Play();
@@ -49,7 +40,7 @@ public class LevelTests {
 
 	[Fact]
 	public void GrasslandGrid() {
-		InLevel(MAP_ID.GRASSLAND);
+		Play.InLevel(MAP_ID.GRASSLAND);
 		// gun cells are empty again once their characters stand there
 		Assert.Equal(BLOCK_TYPE.EMPTY, BlockLevel.grid[7, 6].type);
 		Assert.Equal(BLOCK_TYPE.EMPTY, BlockLevel.grid[33, 7].type);
@@ -66,7 +57,7 @@ public class LevelTests {
 
 	[Fact]
 	public void MapWithoutMapBGHasAnEmptyBackground() {
-		Play play = InLevel(MAP_ID.GRASSLAND);
+		Play play = Play.InLevel(MAP_ID.GRASSLAND);
 		GameManager.GM.currentMap = MAP_ID.TRAINING;
 		Application.LoadLevel("GameScene");
 		play.Do("wait 1");

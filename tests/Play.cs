@@ -24,6 +24,15 @@ public class Play {
 
 	public string SaveDir { get; private set; }
 
+	/// <summary>Starts at the title, enters the map as the world map does and runs seconds on.</summary>
+	public static Play InLevel(MAP_ID map, float seconds = 5f, bool demo = false) {
+		Play play = new Play(demo);
+		GameManager.GM.currentMap = map;
+		Application.LoadLevel("GameScene");
+		play.Do("wait " + seconds.ToString(System.Globalization.CultureInfo.InvariantCulture));
+		return play;
+	}
+
 	/// <summary>Runs the commands and returns only what they printed.</summary>
 	public string Do(params string[] commands) {
 		int start = output.GetStringBuilder().Length;

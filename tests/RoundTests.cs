@@ -29,10 +29,7 @@ public class RoundTests {
 
 	/// <summary>GRASSLAND after its intro flight, the first piece falling.</summary>
 	static Play Grassland() {
-		Play play = new Play();
-		GameManager.GM.currentMap = MAP_ID.GRASSLAND;
-		Application.LoadLevel("GameScene");
-		play.Do("wait 0.1");
+		Play play = Play.InLevel(MAP_ID.GRASSLAND, 0.1f);
 		Until(() => GameSim.I.mode == MODE.MODE_BLOCK_FALL);
 		return play;
 	}
