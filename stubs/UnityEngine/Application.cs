@@ -6,14 +6,8 @@ namespace UnityEngine {
 
 	public static class Application {
 
-		static string dataPath;
-
 		/// <summary>The scene last loaded ("" before the first).</summary>
 		public static string loadedLevelName { get; internal set; } = "";
-
-		public static bool isEditor {
-			get { return false; }
-		}
 
 		/// <summary>Loads the scene at the end of this frame (Engine.LoadScene): every object not kept by
 		/// DontDestroyOnLoad goes, the scene is built anew.</summary>
@@ -26,21 +20,17 @@ namespace UnityEngine {
 			Engine.QuitRequested = true;
 		}
 
-		/// <summary>The folder for saved data: env var GAME_DATA_DIR if set, else "savedata" in the working directory;
-		/// settable (tests). Made when read.</summary>
+		/// <summary>The folder for saved data: env var GAME_DATA_DIR if set, else "savedata" in the working directory.
+		/// Made when read.</summary>
 		public static string persistentDataPath {
 			get {
-				string path = dataPath;
-				if (string.IsNullOrEmpty(path)) {
-					path = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
-				}
+				string path = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
 				if (string.IsNullOrEmpty(path)) {
 					path = Path.Combine(Directory.GetCurrentDirectory(), "savedata");
 				}
 				Directory.CreateDirectory(path);
 				return path;
 			}
-			set { dataPath = value; }
 		}
 	}
 }

@@ -7,7 +7,6 @@ namespace UnityEngine {
 		public AudioClip clip;
 		public bool loop;
 		public bool mute;
-		public bool playOnAwake = true;
 
 		float vol = 1f;
 		bool playing;

@@ -6,15 +6,11 @@ namespace UnityEngine {
 
 	public enum CameraClearFlags {
 		Skybox = 1,
-		Color = 2,
-		SolidColor = 2,
-		Depth = 3,
-		Nothing = 4
+		Depth = 3
 	}
 
 	public enum TransparencySortMode {
 		Default = 0,
-		Perspective = 1,
 		Orthographic = 2
 	}
 
@@ -23,12 +19,9 @@ namespace UnityEngine {
 		public bool orthographic;
 		public float orthographicSize = 5f;
 		public float fieldOfView = 60f;
-		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
 		public float depth;
 		public int cullingMask = -1;
 		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-		public Color backgroundColor = new Color(0.192f, 0.302f, 0.475f, 0f);
 		public TransparencySortMode transparencySortMode = TransparencySortMode.Default;
 
 		/// <summary>The first enabled camera on an active object tagged "MainCamera", in creation order; null if none.</summary>

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine (UnityEngine.Component, Behaviour): a part of a GameObject; Behaviour can be switched off.
-using System;
 
 namespace UnityEngine {
 
@@ -26,21 +25,8 @@ namespace UnityEngine {
 			}
 		}
 
-		public string tag {
-			get { return gameObject.tag; }
-			set { gameObject.tag = value; }
-		}
-
 		public T GetComponent<T>() {
 			return gameObject.GetComponent<T>();
-		}
-
-		public Component GetComponent(Type type) {
-			return gameObject.GetComponent(type);
-		}
-
-		public Component GetComponent(string type) {
-			return gameObject.GetComponent(type);
 		}
 
 		public T[] GetComponents<T>() {
@@ -59,8 +45,6 @@ namespace UnityEngine {
 		public Renderer renderer { get { return gameObject.renderer; } }
 		public Camera camera { get { return gameObject.camera; } }
 		public GUIText guiText { get { return gameObject.guiText; } }
-		public AudioSource audio { get { return gameObject.audio; } }
-		public ParticleSystem particleSystem { get { return gameObject.particleSystem; } }
 
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
 			gameObject.SendMessage(methodName, value, options);

@@ -9,10 +9,6 @@ namespace UnityEngine {
 			Engine.Out.WriteLine(message == null ? "Null" : message.ToString());
 		}
 
-		public static void LogWarning(object message) {
-			Log(message);
-		}
-
 		public static void LogError(object message) {
 			Log(message);
 		}

@@ -331,7 +331,7 @@ namespace UnityEngine {
 
 		/// <summary>A clone of a GameObject's hierarchy (or of a component's object, returning the cloned component):
 		/// components with their field values, references into the copied hierarchy pointing into the clone.</summary>
-		internal static Object Clone(Object original, bool place, Vector3 position, Quaternion rotation) {
+		internal static Object Clone(Object original) {
 			if (original is null || original.destroyed) {
 				throw new ArgumentException("The Object you want to instantiate is null.");
 			}
@@ -346,8 +346,8 @@ namespace UnityEngine {
 			try {
 				GameObject clone = CloneTree(source, map);
 				clone.name = source.name + "(Clone)";
-				clone.transform.localPos = place ? position : source.transform.position;
-				clone.transform.localRot = place ? rotation : source.transform.rotation;
+				clone.transform.localPos = source.transform.position;
+				clone.transform.localRot = source.transform.rotation;
 				foreach (KeyValuePair<object, object> pair in map) {
 					if (pair.Key is Component from && !(from is Transform)) {
 						CopyFields(from, (Component)pair.Value, map);

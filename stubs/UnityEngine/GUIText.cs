@@ -1,13 +1,9 @@
-// Stand-in for the Unity engine (UnityEngine.GUIElement, GUIText, TextAnchor, TextAlignment): screen text of Unity 4; nothing is
+// Stand-in for the Unity engine (UnityEngine.GUIElement, GUIText, TextAnchor): screen text of Unity 4; nothing is
 // drawn, the text and its settings are only held.
 namespace UnityEngine {
 
 	public enum TextAnchor {
 		UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight
-	}
-
-	public enum TextAlignment {
-		Left, Center, Right
 	}
 
 	public class GUIElement : Behaviour {
@@ -18,9 +14,7 @@ namespace UnityEngine {
 		public string text = "";
 		public int fontSize;
 		public Color color = Color.white;
-		public Vector2 pixelOffset = Vector2.zero;
 		public TextAnchor anchor = TextAnchor.UpperLeft;
-		public TextAlignment alignment = TextAlignment.Left;
 
 		Material mat;
 

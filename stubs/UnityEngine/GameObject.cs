@@ -17,8 +17,6 @@ namespace UnityEngine {
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object") {}
-
 		public GameObject(string name) {
 			this.name = name;
 			transformComponent = new Transform();
@@ -42,10 +40,6 @@ namespace UnityEngine {
 		}
 
 		// --- active state ---
-
-		public bool activeSelf {
-			get { return activeSelfField; }
-		}
 
 		public bool activeInHierarchy {
 			get {
@@ -138,24 +132,6 @@ namespace UnityEngine {
 				}
 			}
 			return default(T);
-		}
-
-		public Component GetComponent(Type type) {
-			foreach (Component c in components) {
-				if (type.IsInstanceOfType(c)) {
-					return c;
-				}
-			}
-			return null;
-		}
-
-		public Component GetComponent(string type) {
-			foreach (Component c in components) {
-				if (c.GetType().Name == type) {
-					return c;
-				}
-			}
-			return null;
 		}
 
 		public T[] GetComponents<T>() {

@@ -6,7 +6,6 @@ namespace UnityEngine {
 
 	/// <summary>The key codes the game uses (Unity's values); each stands for a Unity key name (P -> "p").</summary>
 	public enum KeyCode {
-		None = 0,
 		Escape = 27,
 		P = 112,
 		T = 116,
@@ -19,14 +18,10 @@ namespace UnityEngine {
 
 	public enum TouchPhase {
 		Began = 0,
-		Moved = 1,
-		Stationary = 2,
-		Ended = 3,
-		Canceled = 4
+		Stationary = 2
 	}
 
 	public struct Touch {
-		public int fingerId;
 		public Vector2 position;
 		public TouchPhase phase;
 	}
@@ -183,11 +178,6 @@ namespace UnityEngine {
 			return value;
 		}
 
-		/// <summary>As GetAxisRaw (keys give no smoothing here).</summary>
-		public static float GetAxis(string axisName) {
-			return GetAxisRaw(axisName);
-		}
-
 		/// <summary>No joysticks are attached.</summary>
 		public static string[] GetJoystickNames() {
 			return new string[0];
@@ -202,7 +192,6 @@ namespace UnityEngine {
 		/// <summary>Touch i at its host-set position; Began in the first frame it is there, else Stationary.</summary>
 		public static Touch GetTouch(int index) {
 			Touch t = new Touch();
-			t.fingerId = index;
 			t.position = touches[index];
 			t.phase = index >= lastTouchCount ? TouchPhase.Began : TouchPhase.Stationary;
 			return t;

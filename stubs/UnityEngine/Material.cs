@@ -10,10 +10,6 @@ namespace UnityEngine {
 		/// <summary>The renderer or text this material was cloned for (see Renderer.material); null for shared ones.</summary>
 		internal Object owner;
 
-		public Texture mainTexture;
-		public Vector2 mainTextureOffset = Vector2.zero;
-		public Vector2 mainTextureScale = Vector2.one;
-
 		/// <summary>A material whose "_Color" is white.</summary>
 		public Material() {
 			colors["_Color"] = Color.white;
@@ -22,9 +18,6 @@ namespace UnityEngine {
 		/// <summary>A copy of source (colours, texture, name).</summary>
 		public Material(Material source) {
 			colors = new Dictionary<string, Color>(source.colors);
-			mainTexture = source.mainTexture;
-			mainTextureOffset = source.mainTextureOffset;
-			mainTextureScale = source.mainTextureScale;
 			name = source.name;
 		}
 
@@ -44,8 +37,5 @@ namespace UnityEngine {
 			colors[propertyName] = color;
 		}
 
-		public bool HasProperty(string propertyName) {
-			return colors.ContainsKey(propertyName);
-		}
 	}
 }

@@ -6,25 +6,11 @@ namespace UnityEngine {
 	public static class Mathf {
 
 		public const float PI = 3.14159274f;
-		public const float Infinity = float.PositiveInfinity;
-		public const float NegativeInfinity = float.NegativeInfinity;
 		public const float Deg2Rad = PI / 180f;
 		public const float Rad2Deg = 180f / PI;
-		public static readonly float Epsilon = float.Epsilon;
 
 		public static float Sin(float f) { return (float)Math.Sin(f); }
 		public static float Cos(float f) { return (float)Math.Cos(f); }
-		public static float Tan(float f) { return (float)Math.Tan(f); }
-		public static float Asin(float f) { return (float)Math.Asin(f); }
-		public static float Acos(float f) { return (float)Math.Acos(f); }
-		public static float Atan(float f) { return (float)Math.Atan(f); }
-		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
-		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
-		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
-		public static float Exp(float power) { return (float)Math.Exp(power); }
-		public static float Log(float f) { return (float)Math.Log(f); }
-		public static float Log(float f, float p) { return (float)Math.Log(f, p); }
-		public static float Log10(float f) { return (float)Math.Log10(f); }
 
 		public static float Abs(float f) { return Math.Abs(f); }
 		public static int Abs(int value) { return Math.Abs(value); }
@@ -34,35 +20,6 @@ namespace UnityEngine {
 		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static int Max(int a, int b) { return a > b ? a : b; }
 
-		public static float Min(params float[] values) {
-			if (values.Length == 0) return 0f;
-			float m = values[0];
-			for (int i = 1; i < values.Length; i++) if (values[i] < m) m = values[i];
-			return m;
-		}
-
-		public static int Min(params int[] values) {
-			if (values.Length == 0) return 0;
-			int m = values[0];
-			for (int i = 1; i < values.Length; i++) if (values[i] < m) m = values[i];
-			return m;
-		}
-
-		public static float Max(params float[] values) {
-			if (values.Length == 0) return 0f;
-			float m = values[0];
-			for (int i = 1; i < values.Length; i++) if (values[i] > m) m = values[i];
-			return m;
-		}
-
-		public static int Max(params int[] values) {
-			if (values.Length == 0) return 0;
-			int m = values[0];
-			for (int i = 1; i < values.Length; i++) if (values[i] > m) m = values[i];
-			return m;
-		}
-
-		public static float Ceil(float f) { return (float)Math.Ceiling(f); }
 		public static float Floor(float f) { return (float)Math.Floor(f); }
 		/// <summary>Halves round to the even neighbour (System.Math.Round), as in Unity.</summary>
 		public static float Round(float f) { return (float)Math.Round(f); }
@@ -94,16 +51,6 @@ namespace UnityEngine {
 			return from + (to - from) * Clamp01(t);
 		}
 
-		public static float InverseLerp(float from, float to, float value) {
-			if (from == to) return 0f;
-			return Clamp01((value - from) / (to - from));
-		}
-
-		public static float MoveTowards(float current, float target, float maxDelta) {
-			if (Math.Abs(target - current) <= maxDelta) return target;
-			return current + Sign(target - current) * maxDelta;
-		}
-
 		/// <summary>Hermite ease between from and to; t is clamped to 0..1.</summary>
 		public static float SmoothStep(float from, float to, float t) {
 			t = Clamp01(t);
@@ -111,19 +58,9 @@ namespace UnityEngine {
 			return to * t + from * (1f - t);
 		}
 
-		public static bool Approximately(float a, float b) {
-			return Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
-		}
-
 		/// <summary>Wraps t into 0..length.</summary>
 		public static float Repeat(float t, float length) {
 			return Clamp(t - Floor(t / length) * length, 0f, length);
-		}
-
-		/// <summary>Runs t back and forth between 0 and length.</summary>
-		public static float PingPong(float t, float length) {
-			t = Repeat(t, length * 2f);
-			return length - Math.Abs(t - length);
 		}
 
 		/// <summary>The shortest difference between two angles in degrees (-180..180).</summary>
@@ -131,10 +68,6 @@ namespace UnityEngine {
 			float d = Repeat(target - current, 360f);
 			if (d > 180f) d -= 360f;
 			return d;
-		}
-
-		public static float LerpAngle(float a, float b, float t) {
-			return a + DeltaAngle(a, b) * Clamp01(t);
 		}
 	}
 }

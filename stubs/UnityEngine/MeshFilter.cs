@@ -5,11 +5,6 @@ namespace UnityEngine {
 
 		Mesh meshData;
 
-		public Mesh sharedMesh {
-			get { return meshData; }
-			set { meshData = value; }
-		}
-
 		/// <summary>This filter's own mesh: the shared one is copied on first read (a new quad when there is none),
 		/// so clones of one prefab do not colour each other.</summary>
 		public Mesh mesh {

@@ -58,11 +58,7 @@ namespace UnityEngine {
 		// --- creating and destroying ---
 
 		public static Object Instantiate(Object original) {
-			return Engine.Clone(original, false, Vector3.zero, Quaternion.identity);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
-			return Engine.Clone(original, true, position, rotation);
+			return Engine.Clone(original);
 		}
 
 		/// <summary>Destroys a GameObject (with its children) or a component at the end of the frame, or t seconds later.</summary>

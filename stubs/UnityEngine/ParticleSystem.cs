@@ -10,9 +10,7 @@ namespace UnityEngine {
 		public Color startColor = Color.white;
 		public float startSize = 1f;
 		public float startLifetime = 5f;
-		public float startSpeed = 5f;
 		public float gravityModifier;
-		public bool loop = true;
 		public bool playOnAwake = true;
 
 		bool? playState;	// null until Play/Stop/Pause: then it plays as playOnAwake says
@@ -23,10 +21,6 @@ namespace UnityEngine {
 		bool paused;
 		float stopTime = float.NegativeInfinity;
 		int countAtStop;
-
-		public bool isPlaying { get { return playing && !paused; } }
-		public bool isPaused { get { return paused; } }
-		public bool isStopped { get { return !playing && !paused && particleCount == 0; } }
 
 		/// <summary>While playing or paused: emissionRate * startLifetime (rounded up). After Stop the count holds until
 		/// the last particles' lifetime (startLifetime of game time) is over, then it is 0.</summary>
@@ -63,12 +57,6 @@ namespace UnityEngine {
 				paused = true;
 				playing = false;
 			}
-		}
-
-		/// <summary>Removes all particles at once.</summary>
-		public void Clear() {
-			countAtStop = 0;
-			stopTime = float.NegativeInfinity;
 		}
 	}
 }

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.Quaternion): rotations as a value type (Euler order Z, X, Y as Unity).
 using System;
-using System.Globalization;
 
 namespace UnityEngine {
 
@@ -68,9 +67,6 @@ namespace UnityEngine {
 				}
 				return new Vector3(Wrap(ex * Mathf.Rad2Deg), Wrap(ey * Mathf.Rad2Deg), Wrap(ez * Mathf.Rad2Deg));
 			}
-			set {
-				this = Euler(value);
-			}
 		}
 
 		static float Wrap(float angle) {
@@ -91,10 +87,6 @@ namespace UnityEngine {
 			}
 			Vector3 u = Vector3.Cross(f, r);
 			return FromAxes(r, u, f);
-		}
-
-		public static Quaternion LookRotation(Vector3 forward) {
-			return LookRotation(forward, Vector3.up);
 		}
 
 		/// <summary>The rotation that turns the unit axes into the orthonormal columns r, u, f.</summary>
@@ -120,34 +112,6 @@ namespace UnityEngine {
 			return q;
 		}
 
-		public static float Angle(Quaternion a, Quaternion b) {
-			float d = Math.Min(Math.Abs(Dot(a, b)), 1f);
-			return (float)Math.Acos(d) * 2f * Mathf.Rad2Deg;
-		}
-
-		/// <summary>Spherical interpolation; t is clamped to 0..1.</summary>
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t) {
-			t = Mathf.Clamp01(t);
-			float d = Dot(a, b);
-			if (d < 0f) {
-				b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-				d = -d;
-			}
-			float wa, wb;
-			if (d > 0.9995f) {
-				wa = 1f - t;
-				wb = t;
-			} else {
-				float th = (float)Math.Acos(d);
-				float sn = (float)Math.Sin(th);
-				wa = (float)Math.Sin((1f - t) * th) / sn;
-				wb = (float)Math.Sin(t * th) / sn;
-			}
-			Quaternion q = new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
-			float n = (float)Math.Sqrt(Dot(q, q));
-			return new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n);
-		}
-
 		public static Quaternion operator *(Quaternion a, Quaternion b) {
 			return new Quaternion(
 				a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
@@ -161,31 +125,6 @@ namespace UnityEngine {
 			Vector3 u = new Vector3(q.x, q.y, q.z);
 			Vector3 t = Vector3.Cross(u, v) * 2f;
 			return v + t * q.w + Vector3.Cross(u, t);
-		}
-
-		/// <summary>Approximate, as Unity: equal when the dot product is above 0.999999.</summary>
-		public static bool operator ==(Quaternion a, Quaternion b) {
-			return Dot(a, b) > 0.999999f;
-		}
-
-		public static bool operator !=(Quaternion a, Quaternion b) {
-			return !(a == b);
-		}
-
-		public override bool Equals(object other) {
-			if (!(other is Quaternion)) {
-				return false;
-			}
-			Quaternion q = (Quaternion)other;
-			return x.Equals(q.x) && y.Equals(q.y) && z.Equals(q.z) && w.Equals(q.w);
-		}
-
-		public override int GetHashCode() {
-			return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
-		}
-
-		public override string ToString() {
-			return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
 		}
 	}
 }

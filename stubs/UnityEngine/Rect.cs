@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine (UnityEngine.Rect): a 2D rectangle value type (x, y, width, height).
-using System.Globalization;
 
 namespace UnityEngine {
 
@@ -21,30 +20,9 @@ namespace UnityEngine {
 		public float yMin { get { return y; } }
 		public float xMax { get { return x + width; } }
 		public float yMax { get { return y + height; } }
-		public Vector2 center { get { return new Vector2(x + width / 2f, y + height / 2f); } }
 
 		public bool Contains(Vector2 point) {
 			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-		}
-
-		public static bool operator ==(Rect a, Rect b) {
-			return a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height;
-		}
-
-		public static bool operator !=(Rect a, Rect b) {
-			return !(a == b);
-		}
-
-		public override bool Equals(object other) {
-			return other is Rect && this == (Rect)other;
-		}
-
-		public override int GetHashCode() {
-			return x.GetHashCode() ^ (width.GetHashCode() << 2) ^ (y.GetHashCode() >> 2) ^ (height.GetHashCode() >> 1);
-		}
-
-		public override string ToString() {
-			return string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
 		}
 	}
 }

@@ -3,9 +3,7 @@ namespace UnityEngine {
 
 	public static class RenderSettings {
 
-		public static bool fog;
 		public static Color fogColor = Color.gray;
 		public static float fogDensity = 0.01f;
-		public static Color ambientLight = new Color(0.2f, 0.2f, 0.2f, 1f);
 	}
 }

@@ -7,11 +7,6 @@ namespace UnityEngine {
 
 		public bool enabled = true;
 
-		public Material sharedMaterial {
-			get { return mat; }
-			set { mat = value; }
-		}
-
 		/// <summary>This renderer's own material: the shared one is copied on first read (a new white material when
 		/// there is none), as Unity does, so a colour set here touches no other renderer.</summary>
 		public Material material {

@@ -4,7 +4,6 @@ namespace UnityEngine {
 	public struct Resolution {
 		public int width;
 		public int height;
-		public int refreshRate;
 	}
 
 	public static class Screen {
@@ -22,7 +21,6 @@ namespace UnityEngine {
 				Resolution r = new Resolution();
 				r.width = DesktopWidth;
 				r.height = DesktopHeight;
-				r.refreshRate = 60;
 				return r;
 			}
 		}

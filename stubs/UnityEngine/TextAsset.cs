@@ -10,9 +10,5 @@ namespace UnityEngine {
 		}
 
 		public string text { get { return content; } }
-
-		public override string ToString() {
-			return content;
-		}
 	}
 }

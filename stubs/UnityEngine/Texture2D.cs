@@ -5,9 +5,6 @@ namespace UnityEngine {
 
 		protected int w;
 		protected int h;
-
-		public virtual int width { get { return w; } }
-		public virtual int height { get { return h; } }
 	}
 
 	public class Texture2D : Texture {

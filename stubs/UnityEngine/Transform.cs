@@ -26,11 +26,6 @@ namespace UnityEngine {
 			set { localPos = value; }
 		}
 
-		public Quaternion localRotation {
-			get { return localRot; }
-			set { localRot = value; }
-		}
-
 		public Vector3 localScale {
 			get { return localScl; }
 			set { localScl = value; }
@@ -123,10 +118,6 @@ namespace UnityEngine {
 			if (forward != Vector3.zero) {
 				rotation = Quaternion.LookRotation(forward, worldUp);
 			}
-		}
-
-		public void LookAt(Vector3 worldPosition) {
-			LookAt(worldPosition, Vector3.up);
 		}
 
 		// --- hierarchy ---

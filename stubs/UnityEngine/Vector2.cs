@@ -6,8 +6,6 @@ namespace UnityEngine {
 
 	public struct Vector2 {
 
-		public const float kEpsilon = 1e-5f;
-
 		public float x;
 		public float y;
 
@@ -16,82 +14,17 @@ namespace UnityEngine {
 			this.y = y;
 		}
 
-		public float this[int index] {
-			get {
-				switch (index) {
-					case 0: return x;
-					case 1: return y;
-					default: throw new IndexOutOfRangeException("Invalid Vector2 index!");
-				}
-			}
-			set {
-				switch (index) {
-					case 0: x = value; break;
-					case 1: y = value; break;
-					default: throw new IndexOutOfRangeException("Invalid Vector2 index!");
-				}
-			}
-		}
-
 		public static Vector2 zero { get { return new Vector2(0f, 0f); } }
 		public static Vector2 one { get { return new Vector2(1f, 1f); } }
-		public static Vector2 up { get { return new Vector2(0f, 1f); } }
-		public static Vector2 down { get { return new Vector2(0f, -1f); } }
-		public static Vector2 left { get { return new Vector2(-1f, 0f); } }
-		public static Vector2 right { get { return new Vector2(1f, 0f); } }
 
 		public float sqrMagnitude { get { return x * x + y * y; } }
 		public float magnitude { get { return (float)Math.Sqrt(sqrMagnitude); } }
-
-		public Vector2 normalized {
-			get {
-				float m = magnitude;
-				return m > kEpsilon ? this / m : zero;
-			}
-		}
-
-		public void Normalize() {
-			this = normalized;
-		}
-
-		public void Set(float newX, float newY) {
-			x = newX;
-			y = newY;
-		}
 
 		public static float Distance(Vector2 a, Vector2 b) {
 			return (a - b).magnitude;
 		}
 
-		public static float Dot(Vector2 a, Vector2 b) {
-			return a.x * b.x + a.y * b.y;
-		}
-
-		/// <summary>Interpolates from a to b; t is clamped to 0..1.</summary>
-		public static Vector2 Lerp(Vector2 a, Vector2 b, float t) {
-			t = Mathf.Clamp01(t);
-			return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
-		}
-
-		public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDistanceDelta) {
-			Vector2 d = target - current;
-			float m = d.magnitude;
-			if (m <= maxDistanceDelta || m == 0f) {
-				return target;
-			}
-			return current + d / m * maxDistanceDelta;
-		}
-
-		public static Vector2 Scale(Vector2 a, Vector2 b) {
-			return new Vector2(a.x * b.x, a.y * b.y);
-		}
-
-		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
 		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
-		public static Vector2 operator -(Vector2 a) { return new Vector2(-a.x, -a.y); }
-		public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-		public static Vector2 operator *(float d, Vector2 a) { return new Vector2(a.x * d, a.y * d); }
-		public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
 
 		/// <summary>Approximate, as Unity: equal when the squared distance is below 1e-5 squared.</summary>
 		public static bool operator ==(Vector2 a, Vector2 b) {
@@ -126,10 +59,6 @@ namespace UnityEngine {
 
 		public override string ToString() {
 			return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y);
-		}
-
-		public string ToString(string format) {
-			return "(" + x.ToString(format, CultureInfo.InvariantCulture) + ", " + y.ToString(format, CultureInfo.InvariantCulture) + ")";
 		}
 	}
 }
