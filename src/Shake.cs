@@ -9,7 +9,6 @@ public class Shake : MonoBehaviour {
 
 	public float amount;
 	public float decay;
-	public SHAKE_TYPE type;
 
 	Vector3 offset = Vector3.zero;
 
@@ -17,7 +16,6 @@ public class Shake : MonoBehaviour {
 		Shake s = target.AddComponent<Shake>();
 		s.amount = amount;
 		s.decay = decay;
-		s.type = type;
 		return s;
 	}
 
