@@ -465,11 +465,9 @@ public class BlockField : MonoBehaviour {
 		int gy = db.GetGY();
 		Vector2 pos = new Vector2(gx, gy);
 		Gun g = db.isItem ? GunUtils.I.PickGunAt(gx, gy - 1) : null;
-		if (g != null) {
-			pos = new Vector2(gx, gy - 1);
-		}
 		bool upgraded = false;
 		if (g != null) {
+			pos.y = gy - 1;
 			ShowUpgrade(null);
 			upgraded = Item.Upgrade(db.tileID, g);
 		}

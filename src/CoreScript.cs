@@ -29,9 +29,6 @@ public class CoreScript : MonoBehaviour {
 
 	int camFlightId;
 
-	public CoreScript() {
-	}
-
 	//called at the end of Awake(), Start() and Update()
 	public virtual void AwakeHandler() {
 	}

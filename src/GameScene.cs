@@ -31,14 +31,8 @@ public static class GameScene {
 		gradient.GetComponent<GradientBackground>().gradientLayer = 9;
 		
 		// HUD: the two item bars and the top limit get the GUIOverlay broadcasts.
-		GameObject inventar = Prefabs.Sprite("ItemBarInventar", null, typeof(MeshFilter), typeof(ItemBar));
-		inventar.GetComponent<ItemBar>().itemBarType = ItemBar.ItemBarType.INVENTAR;
-		inventar.transform.position = new Vector3(-221f, 262f, 0);
-		inventar.tag = "GUIOverlay";
-		GameObject safe = Prefabs.Sprite("ItemBarSafe", null, typeof(MeshFilter), typeof(ItemBar));
-		safe.GetComponent<ItemBar>().itemBarType = ItemBar.ItemBarType.SAFE;
-		safe.transform.position = new Vector3(221f, 262f, 0);
-		safe.tag = "GUIOverlay";
+		AddItemBar("ItemBarInventar", ItemBar.ItemBarType.INVENTAR, -221f);
+		GameObject safe = AddItemBar("ItemBarSafe", ItemBar.ItemBarType.SAFE, 221f);
 		Prefabs.Sprite("ItemBarSafeNum", safe.transform);
 		// A touch button over each safe slot (27 apart from -123, as ItemBar lays them out), a slot wide on the GUI camera's screen.
 		float slotPixels = 24f * Screen.height / (2f * guiCam.camera.orthographicSize);
@@ -95,8 +89,14 @@ public static class GameScene {
 		new GameObject("LeakParticle", typeof(ParticleSystem)).particleSystem.playOnAwake = false;
 		new GameObject("Sparks", typeof(ParticleSystem)).particleSystem.playOnAwake = false;
 		
-		GameObject fps = new GameObject("GUIFPS", typeof(GUIText));
-		fps.guiText.text = "FPS";
-		fps.guiText.enabled = false;
+		Scenes.BuildFPS();
+	}
+	
+	static GameObject AddItemBar(string name, ItemBar.ItemBarType type, float x) {
+		GameObject bar = Prefabs.Sprite(name, null, typeof(MeshFilter), typeof(ItemBar));
+		bar.GetComponent<ItemBar>().itemBarType = type;
+		bar.transform.position = new Vector3(x, 262f, 0);
+		bar.tag = "GUIOverlay";
+		return bar;
 	}
 }

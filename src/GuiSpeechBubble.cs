@@ -42,11 +42,10 @@ public class GuiSpeechBubble : MonoBehaviour {
 	float shownTime;
 
 	public void Show(string text) {
-		GUIText label = GetComponent<GUIText>();
-		label.text = text;
-		label.enabled = true;
-		label.anchor = tipMode == TipMode.LEFT ? TextAnchor.LowerLeft : tipMode == TipMode.RIGHT ? TextAnchor.LowerRight : TextAnchor.LowerCenter;
-		label.color = mode == Mode.BLUE || mode == Mode.BLUE_THINK ? new Color(0.6f, 0.85f, 1f) : mode == Mode.PINK ? new Color(1f, 0.6f, 0.85f) : Color.white;
+		guiText.text = text;
+		guiText.enabled = true;
+		guiText.anchor = tipMode == TipMode.LEFT ? TextAnchor.LowerLeft : tipMode == TipMode.RIGHT ? TextAnchor.LowerRight : TextAnchor.LowerCenter;
+		guiText.color = mode == Mode.BLUE || mode == Mode.BLUE_THINK ? new Color(0.6f, 0.85f, 1f) : mode == Mode.PINK ? new Color(1f, 0.6f, 0.85f) : Color.white;
 		isShowing = true;
 		isFinished = false;
 		shownFrame = Time.frameCount;
@@ -60,9 +59,8 @@ public class GuiSpeechBubble : MonoBehaviour {
 	}
 
 	public void Hide() {
-		GUIText label = GetComponent<GUIText>();
-		label.text = "";
-		label.enabled = false;
+		guiText.text = "";
+		guiText.enabled = false;
 		isShowing = false;
 		sfxPending = false;
 	}
@@ -88,7 +86,7 @@ public class GuiSpeechBubble : MonoBehaviour {
 			else if (speaker != null && speaker.activeInHierarchy) {
 				// The speaker's own speech sound and mouth (Gunchar, BoardComputer, CleanBot, Gundian),
 				// about one blip a word.
-				speaker.SendMessage("StartSpeaking", Mathf.Clamp(GetComponent<GUIText>().text.Length / 5, 2, 20), SendMessageOptions.DontRequireReceiver);
+				speaker.SendMessage("StartSpeaking", Mathf.Clamp(guiText.text.Length / 5, 2, 20), SendMessageOptions.DontRequireReceiver);
 			}
 		}
 		if (confirmRequired) {
@@ -97,7 +95,7 @@ public class GuiSpeechBubble : MonoBehaviour {
 				isFinished = true;
 			}
 		}
-		else if (Time.time - shownTime >= READ_TIME + GetComponent<GUIText>().text.Length * READ_TIME_PER_CHAR) {
+		else if (Time.time - shownTime >= READ_TIME + guiText.text.Length * READ_TIME_PER_CHAR) {
 			isFinished = true;
 		}
 	}

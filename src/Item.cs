@@ -17,9 +17,6 @@ public class Item : MonoBehaviour {
 	public Block b;
 	bool inGrid;
 
-	static int[] UPGRADE_IDS = new int[] { 1, 2, 3, 5 };
-	static ITEM[] UPGRADES = new ITEM[] { ITEM.AIM, ITEM.AMMO, ITEM.ARMOR, ITEM.SPEED };
-
 	/// <summary>
 	/// inGrid is false for the preview inside a DropBlock: it is neither listed nor put into the
 	/// grid. A level item takes the goal of its map cell.
@@ -130,8 +127,13 @@ public class Item : MonoBehaviour {
 	}
 
 	public static ITEM GetItemType(int itemID) {
-		int i = System.Array.IndexOf(UPGRADE_IDS, itemID);
-		return (i >= 0) ? UPGRADES[i] : ITEM.CONTAINER;
+		switch (itemID) {
+		case 1: return ITEM.AIM;
+		case 2: return ITEM.AMMO;
+		case 3: return ITEM.ARMOR;
+		case 5: return ITEM.SPEED;
+		}
+		return ITEM.CONTAINER;
 	}
 
 	/// <summary>

@@ -46,6 +46,15 @@ public static class Scenes {
 	}
 	
 	/// <summary>
+	/// The FPS text, hidden until InputGlobal toggles it.
+	/// </summary>
+	public static void BuildFPS() {
+		GameObject fps = new GameObject("GUIFPS", typeof(GUIText));
+		fps.guiText.text = "FPS";
+		fps.guiText.enabled = false;
+	}
+	
+	/// <summary>
 	/// A menu as AbstractMenu reads it: a container with two prototype items and the item
 	/// prototype. GUIText positions are viewport coordinates; the menu is scaled so that item
 	/// distances are in thousandths of the screen height.

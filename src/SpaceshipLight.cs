@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 // The spaceship's lights (level objects 'shipLight', Spritemaps of atlas SPACESHIP_LIGHT): frame 1
 // is the normal light, frames 2-4 turn as the red alert light.
@@ -19,8 +20,8 @@ public class SpaceshipLight : MonoBehaviour {
 		}
 	}
 
-	static System.Collections.Generic.List<Spritemap> FindLights() {
-		System.Collections.Generic.List<Spritemap> lights = new System.Collections.Generic.List<Spritemap>();
+	static List<Spritemap> FindLights() {
+		List<Spritemap> lights = new List<Spritemap>();
 		foreach (Spritemap s in FindObjectsOfType(typeof(Spritemap))) {
 			if (s.atlasName == ATLAS_ID.SPACESHIP_LIGHT.ToString()) {
 				lights.Add(s);

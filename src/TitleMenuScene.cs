@@ -20,8 +20,6 @@ public static class TitleMenuScene {
 		new GameObject("InputManager", typeof(InputManager));
 		new GameObject("InputGlobal", typeof(InputGlobal));
 		
-		GameObject fps = new GameObject("GUIFPS", typeof(GUIText));
-		fps.guiText.text = "FPS";
-		fps.guiText.enabled = false;
+		Scenes.BuildFPS();
 	}
 }

@@ -28,7 +28,7 @@ public class CoreScriptTests {
 	public void HandlersRunInOrderWithTheSharedFieldsFound() {
 		Play play = Play.InLevel(MAP_ID.TRAINING, 0.5f);
 		Assert.IsType<Training>(CoreScript.I);
-		// added at run time by name as BlockLevel adds the map's script
+		// added at run time as BlockLevel adds the map's script
 		ProbeScript probe = (ProbeScript)BlockLevel.BL.gameObject.AddComponent(typeof(ProbeScript));
 		Assert.Same(probe, CoreScript.I);
 		Assert.Equal(new[] { "awake" }, probe.calls);

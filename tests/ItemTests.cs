@@ -12,10 +12,6 @@ public class ItemTests {
 		return GunUtils.I.FindByLabel("Player");
 	}
 
-	static Block BlockAt(int gx, int gy) {
-		return BlockField.GetCell(gx, gy).block.GetComponent<Block>();
-	}
-
 	[Fact]
 	public void DestroyedBlockDropsAnItemThatAShotCollectsIntoTheInventory() {
 		Play play = Play.InLevel(MAP_ID.GRASSLAND);
@@ -25,7 +21,7 @@ public class ItemTests {
 			for (int y = 1; y < BlockField.GetGridHeight() && Item.items.Count == before; y++) {
 				Cell c = BlockField.GetCell(x, y);
 				if (c.block != null && c.type != BLOCK_TYPE.ITEM && Item.GetBlockToItemID(c.tileID) > 0) {
-					BlockAt(x, y).Hit(9, Player());
+					BlockField.GetBlockFromCell(x, y).Hit(9, Player());
 				}
 			}
 		}
@@ -75,7 +71,7 @@ public class ItemTests {
 		int[][] shape = Explosion.TNT_SHAPE;
 		int ox = tx - shape.Length / 2, oy = ty - shape[0].Length / 2;
 
-		BlockAt(tx, ty).Hit(1, Player());
+		BlockField.GetBlockFromCell(tx, ty).Hit(1, Player());
 		play.Do("wait 3");
 		for (int x = 0; x < shape.Length; x++) {
 			for (int y = 0; y < shape[x].Length; y++) {

@@ -8,10 +8,8 @@ public class LevelTests {
 
 	[Fact]
 	public void GrasslandLoads() {
-		Play play = new Play();
-		GameManager.GM.currentMap = MAP_ID.GRASSLAND;
-		Application.LoadLevel("GameScene");
-		Assert.Contains("scene GameScene", play.Do("wait 0.1"));
+		Play play = Play.InLevel(MAP_ID.GRASSLAND, 0.1f);
+		Assert.Contains("scene GameScene", play.output.ToString());
 		Vector3 start = Camera.main.transform.position;
 		play.Do("wait 5");
 		Assert.Equal(BlockLevel.cameraPos, Camera.main.transform.position);

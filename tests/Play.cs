@@ -33,6 +33,21 @@ public class Play {
 		return play;
 	}
 
+	/// <summary>Starts at the title and takes PLAY to the world map.</summary>
+	public static Play OnWorldmap(string saveDir = null) {
+		Play play = new Play(false, saveDir);
+		Assert.Contains("scene WorldmapScene", play.Do("space", "space", "wait 3"));
+		return play;
+	}
+
+	/// <summary>Steps frames until done, at most seconds of game time.</summary>
+	public static void Until(Func<bool> done, float seconds = 20f) {
+		for (int i = 0; i < seconds * 60 && !done(); i++) {
+			Engine.Step();
+		}
+		Assert.True(done());
+	}
+
 	/// <summary>Runs the commands and returns only what they printed.</summary>
 	public string Do(params string[] commands) {
 		int start = output.GetStringBuilder().Length;

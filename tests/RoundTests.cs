@@ -30,22 +30,15 @@ public class RoundTests {
 	/// <summary>GRASSLAND after its intro flight, the first piece falling.</summary>
 	static Play Grassland() {
 		Play play = Play.InLevel(MAP_ID.GRASSLAND, 0.1f);
-		Until(() => GameSim.I.mode == MODE.MODE_BLOCK_FALL);
+		Play.Until(() => GameSim.I.mode == MODE.MODE_BLOCK_FALL);
 		return play;
-	}
-
-	static void Until(System.Func<bool> done, float seconds = 20f) {
-		for (int i = 0; i < seconds * 60 && !done(); i++) {
-			Engine.Step();
-		}
-		Assert.True(done());
 	}
 
 	// The round's pieces dropped with Action held (each from column x when given), on to the aiming.
 	static void ToAiming(int x = -1) {
 		Input.SetKey("space", true);
 		DropBlock moved = null;
-		Until(() => {
+		Play.Until(() => {
 			if (x >= 0 && Piece != null && Piece != moved) {
 				moved = Piece;
 				Piece.SetPos(x, Piece.GetGY());
@@ -93,7 +86,7 @@ public class RoundTests {
 		shape = Piece.shape;
 		DropBlock falling = Piece;
 		play.Do("hold space");
-		Until(() => Piece != falling);
+		Play.Until(() => Piece != falling);
 		play.Do("release space");
 		for (int i = 0; i < shape.Length; i++) {
 			for (int j = 0; j < shape[i].Length; j++) {
@@ -136,9 +129,9 @@ public class RoundTests {
 		DropBlock piece = Piece;
 		int landing = GameObject.Find("Ghost").GetComponent<Block>().gy;
 		play.Do("hold space");
-		Until(() => Piece.GetGY() == landing);
+		Play.Until(() => Piece.GetGY() == landing);
 		play.Do("release space");
-		Until(() => probe.flags.Count == 1);
+		Play.Until(() => probe.flags.Count == 1);
 		Assert.Equal("failed", probe.flags[0]);
 		// the piece tries again from the top
 		Assert.Same(piece, Piece);
@@ -146,7 +139,7 @@ public class RoundTests {
 		Block ghost = GameObject.Find("Ghost").GetComponent<Block>();
 		BlockField.BF.desiredPos = new Vector2(ghost.gx, ghost.gy);
 		play.Do("hold space");
-		Until(() => probe.flags.Count == 2);
+		Play.Until(() => probe.flags.Count == 2);
 		play.Do("release space");
 		Assert.Equal("success", probe.flags[1]);
 		Assert.Equal(Vector2.one, BlockField.BF.desiredPos);
@@ -167,7 +160,7 @@ public class RoundTests {
 		// it comes back as the next piece
 		DropBlock second = Piece;
 		play.Do("hold space");
-		Until(() => Piece != null && Piece != second);
+		Play.Until(() => Piece != null && Piece != second);
 		play.Do("release space");
 		Assert.Equal(tileID, Piece.tileID);
 		Assert.Equal(width, Piece.GetShapeWidth());
@@ -197,7 +190,7 @@ public class RoundTests {
 		for (int i = 0; i < ItemBar.MAX_SLOTS; i++) {
 			DropBlock piece = Piece;
 			play.Do("x");
-			Until(() => Piece != null && Piece != piece);
+			Play.Until(() => Piece != null && Piece != piece);
 		}
 		DropBlock last = Piece;
 		play.Do("x", "wait 1");
@@ -228,16 +221,16 @@ public class RoundTests {
 		play.Do("space");
 		Assert.Equal(MODE.MODE_PROCESS_BULLETS, GameSim.I.mode);
 		Assert.Same(P1, Bullet.bullets[0].owner);
-		Until(() => GameSim.I.mode == MODE.MODE_MOVE_GUNS);
+		Play.Until(() => GameSim.I.mode == MODE.MODE_MOVE_GUNS);
 		// power 2 of hp 4: cracked
 		Assert.Equal(2, rock.hp);
 		Assert.NotNull(rock.damage);
-		Until(() => GameSim.I.mode == MODE.MODE_BLOCK_FALL);
+		Play.Until(() => GameSim.I.mode == MODE.MODE_BLOCK_FALL);
 		ToAiming();
 		AimAt(P1, 11, 6);
 		P2.Mute();
 		play.Do("space");
-		Until(() => GameSim.I.mode == MODE.MODE_MOVE_GUNS);
+		Play.Until(() => GameSim.I.mode == MODE.MODE_MOVE_GUNS);
 		Assert.Equal(22, BlockField.GetCell(11, 6).tileID);
 		Assert.Equal(BLOCK_TYPE.NONE, BlockField.GetCell(11, 7).type);
 	}
@@ -250,7 +243,7 @@ public class RoundTests {
 		P1.Mute();
 		AimAt(P2, 21, 6);
 		play.Do("space");
-		Until(() => GameSim.I.mode != MODE.MODE_PROCESS_BULLETS);
+		Play.Until(() => GameSim.I.mode != MODE.MODE_PROCESS_BULLETS);
 		// the fuse 21,6 and 20,6, the TNT 19,6 and its diamond of radius 2 around it
 		foreach (Vector2 c in new Vector2[] { new Vector2(21, 6), new Vector2(20, 6), new Vector2(19, 6), new Vector2(19, 4), new Vector2(18, 5), new Vector2(20, 5) }) {
 			Assert.Equal(BLOCK_TYPE.NONE, BlockField.GetCell((int)c.x, (int)c.y).type);
@@ -266,17 +259,17 @@ public class RoundTests {
 		P2.Mute();
 		AimAt(P1, 10, 6);
 		play.Do("space");
-		Until(() => GameSim.I.mode == MODE.MODE_MOVE_GUNS);
+		Play.Until(() => GameSim.I.mode == MODE.MODE_MOVE_GUNS);
 		Assert.Null(Item.PickItemAt(10, 6));
 		Assert.Equal(2, ItemBar.INVENTAR.data[0].tileID);
-		Until(() => GameSim.I.mode == MODE.MODE_BLOCK_FALL);
+		Play.Until(() => GameSim.I.mode == MODE.MODE_BLOCK_FALL);
 		Assert.True(Piece.isItem);
 		Assert.Equal(2, Piece.tileID);
 		int power = P1.GetPower();
 		DropBlock item = Piece;
 		Piece.SetPos(P1.GetGX(), Piece.GetGY());
 		play.Do("hold space");
-		Until(() => Piece != item);
+		Play.Until(() => Piece != item);
 		play.Do("release space");
 		Assert.Equal(power + 1, P1.GetPower());
 	}
@@ -288,16 +281,16 @@ public class RoundTests {
 		ItemBar.INVENTAR.AddItem(5, true);
 		DropBlock first = Piece;
 		play.Do("hold space");
-		Until(() => Piece != first);
+		Play.Until(() => Piece != first);
 		play.Do("release space");
 		Assert.True(Piece.isItem);
 		int gx = P1.GetGX();
 		Piece.SetPos(gx, Piece.GetGY());
 		ToAiming();
 		// the speed item's three moves in a row, up over the item at 10,6
-		Until(() => GunUtils.I.speedGun == null, 3);
+		Play.Until(() => GunUtils.I.speedGun == null, 3);
 		Assert.Equal(gx + 3, P1.GetGX());
-		Until(() => GameSim.I.mode == MODE.MODE_WAIT && !P1.busy, 3);
+		Play.Until(() => GameSim.I.mode == MODE.MODE_WAIT && !P1.busy, 3);
 		Assert.Contains(P1.GetComponentInChildren<Trajectory>().pixel, px => px.renderer.enabled);
 	}
 
@@ -308,14 +301,14 @@ public class RoundTests {
 		Assert.False(enemy.active);
 		int angle = enemy.GetAngleID();
 		ToAiming();
-		Until(() => enemy.active && !enemy.lockShotMode && BlockField.I.objectsToWait.Count == 0, 5);
+		Play.Until(() => enemy.active && !enemy.lockShotMode && BlockField.I.objectsToWait.Count == 0, 5);
 		Assert.NotEqual(angle, enemy.GetAngleID());
 		Assert.InRange(enemy.DrawTrajectory().x, P1.GetGX(), P2.GetGX());
 		P1.Mute();
 		AimAt(P2, 18, 5);
 		play.Do("space");
-		Until(() => Bullet.bullets.Count > 0 && Bullet.bullets[0].owner == enemy);
-		Until(() => GameSim.I.mode == MODE.MODE_MOVE_GUNS);
+		Play.Until(() => Bullet.bullets.Count > 0 && Bullet.bullets[0].owner == enemy);
+		Play.Until(() => GameSim.I.mode == MODE.MODE_MOVE_GUNS);
 		Assert.DoesNotContain(enemy, GunUtils.I.guns);
 	}
 
@@ -356,15 +349,12 @@ public class RoundTests {
 
 	[Fact]
 	public void ModesOfARoundInOrder() {
-		Play play = new Play();
-		GameManager.GM.currentMap = MAP_ID.GRASSLAND;
-		Application.LoadLevel("GameScene");
-		play.Do("wait 0.1");
+		Play play = Play.InLevel(MAP_ID.GRASSLAND, 0.1f);
 		ModeProbe probe = BlockLevel.BL.gameObject.AddComponent<ModeProbe>();
-		Until(() => GameSim.I.mode == MODE.MODE_BLOCK_FALL);
+		Play.Until(() => GameSim.I.mode == MODE.MODE_BLOCK_FALL);
 		ToAiming();
 		play.Do("space");
-		Until(() => GameSim.I.mode == MODE.MODE_BLOCK_FALL);
+		Play.Until(() => GameSim.I.mode == MODE.MODE_BLOCK_FALL);
 		Assert.Equal(new string[] { "round 1", "MODE_NEXTROUND", "MODE_SET_BLOCKS", "MODE_BLOCK_FALL", "MODE_PROCESS_PILLOWING",
 			"MODE_SET_BLOCKS", "MODE_BLOCK_FALL", "MODE_PROCESS_PILLOWING", "MODE_WAIT", "MODE_PROCESS_BULLETS",
 			"MODE_PROCESS_PILLOWING", "MODE_MOVE_GUNS", "round 2", "MODE_NEXTROUND", "MODE_SET_BLOCKS", "MODE_BLOCK_FALL" }, probe.heard);
@@ -376,10 +366,10 @@ public class RoundTests {
 		BlockField.I.useSecureInsertion = true;
 		DropBlock piece = Piece;
 		play.Do("hold space");
-		Until(() => BlockField.I.waitingForSecureInsertion);
+		Play.Until(() => BlockField.I.waitingForSecureInsertion);
 		play.Do("release space", "wait 1");
 		Assert.Same(piece, Piece);
 		play.Do("space");
-		Until(() => Piece != piece, 1);
+		Play.Until(() => Piece != piece, 1);
 	}
 }

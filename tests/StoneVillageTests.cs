@@ -9,8 +9,7 @@ public class StoneVillageTests {
 
 	/// <summary>Title, world map, the arrows to a map and space; returns once its GameScene is built.</summary>
 	static Play Enter(params string[] arrows) {
-		Play play = new Play();
-		play.Do("space", "space", "wait 3");
+		Play play = Play.OnWorldmap();
 		play.Do(arrows);
 		string log = play.Do("space");
 		for (int i = 0; i < 30 && !log.Contains("scene GameScene"); i++) {

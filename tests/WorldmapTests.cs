@@ -7,15 +7,9 @@ using Xunit;
 /// </summary>
 public class WorldmapTests {
 
-	static Play OnWorldmap(string saveDir = null) {
-		Play play = new Play(false, saveDir);
-		Assert.Contains("scene WorldmapScene", play.Do("space", "space", "wait 3"));
-		return play;
-	}
-
 	[Fact]
 	public void ArrowsMoveTheMarkerAlongTheNeighbours() {
-		Play play = OnWorldmap();
+		Play play = Play.OnWorldmap();
 		Assert.Contains("Worldmap/SpaceShip/Marker", play.Show("Marker"));
 		play.Do("right", "down");
 		Assert.Contains("Worldmap/Training/Marker", play.Show("Marker"));
@@ -23,23 +17,23 @@ public class WorldmapTests {
 
 	[Fact]
 	public void NoMoveWhereASideHasNoNeighbour() {
-		Play play = OnWorldmap();
+		Play play = Play.OnWorldmap();
 		play.Do("left", "up", "down");
 		Assert.Contains("Worldmap/SpaceShip/Marker", play.Show("Marker"));
 	}
 
 	[Fact]
 	public void SpaceEntersTheSelectedMapAndTheSaveKeepsIt() {
-		Play play = OnWorldmap();
+		Play play = Play.OnWorldmap();
 		Assert.Contains("scene GameScene", play.Do("right", "space", "wait 2"));
 		Assert.Equal(MAP_ID.GRASSLAND, GameManager.GM.currentMap);
-		Play again = OnWorldmap(play.SaveDir);
+		Play again = Play.OnWorldmap(play.SaveDir);
 		Assert.Contains("Worldmap/Grassland/Marker", again.Show("Marker"));
 	}
 
 	[Fact]
 	public void PauseMenuTakesTheArrowsAndContinueCloses() {
-		Play play = OnWorldmap();
+		Play play = Play.OnWorldmap();
 		play.Do("escape", "right", "down");
 		Assert.Contains("Worldmap/SpaceShip/Marker", play.Show("Marker"));
 		Assert.Contains("text=\"<MAIN MENU>\"", play.Show("Container"));
@@ -51,20 +45,20 @@ public class WorldmapTests {
 
 	[Fact]
 	public void MainMenuLoadsTheTitle() {
-		Play play = OnWorldmap();
+		Play play = Play.OnWorldmap();
 		Assert.Contains("scene TitleMenu", play.Do("escape", "down", "space", "wait 2"));
 	}
 
 	[Fact]
 	public void QuitEndsThePlayer() {
-		Play play = OnWorldmap();
+		Play play = Play.OnWorldmap();
 		play.Do("escape", "down", "down", "space");
 		Assert.True(Engine.QuitRequested);
 	}
 
 	[Fact]
 	public void DebugKeysTurnTheGlobeAndMoveTheCamera() {
-		Play play = OnWorldmap();
+		Play play = Play.OnWorldmap();
 		string marker = play.Show("Marker");
 		string camera = play.Show("Main Camera");
 		play.Do("hold q", "wait 1", "release q");

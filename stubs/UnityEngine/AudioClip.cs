@@ -12,7 +12,7 @@ namespace UnityEngine {
 		/// <summary>Seconds.</summary>
 		public float length { get { return lengthSeconds; } }
 
-		/// <summary>A clip named after the file, its length read from the RIFF/WAVE header (data bytes / bytes per second);
+		/// <summary>A clip whose length is read from the RIFF/WAVE header (data bytes / bytes per second);
 		/// null if the file is no readable wav.</summary>
 		public static AudioClip FromWav(string path) {
 			try {
@@ -36,7 +36,6 @@ namespace UnityEngine {
 							byteRate = r.ReadInt32();
 						} else if (id == "data") {
 							AudioClip clip = new AudioClip();
-							clip.name = Path.GetFileNameWithoutExtension(path);
 							clip.lengthSeconds = byteRate > 0 ? (float)size / byteRate : 0f;
 							return clip;
 						}

@@ -509,19 +509,17 @@ namespace UnityEngine {
 
 		/// <summary>Invokes a script method (no parameter, or one getting value); an IEnumerator result starts as a
 		/// coroutine. Exceptions are logged and recorded in Errors, as Unity logs them.</summary>
-		static object Call(MonoBehaviour mb, MethodInfo m, bool hasValue, object value) {
+		static void Call(MonoBehaviour mb, MethodInfo m, bool hasValue, object value) {
 			try {
 				object result = m.Invoke(mb, Arguments(m, hasValue, value));
 				if (result is IEnumerator routine && m.ReturnType == typeof(IEnumerator)) {
 					StartCoroutine(mb, routine, null);
 				}
-				return result;
 			} catch (TargetInvocationException e) {
 				Debug.LogException(e.InnerException ?? e);
 			} catch (Exception e) {
 				Debug.LogException(e);
 			}
-			return null;
 		}
 
 		/// <summary>The argument array for a method of 0 or 1 parameter: a missing value becomes the parameter's default;
@@ -706,7 +704,7 @@ namespace UnityEngine {
 			c.waiters.Clear();
 		}
 
-		static void StopAll(MonoBehaviour mb) {
+		internal static void StopAll(MonoBehaviour mb) {
 			foreach (Coroutine c in mb.coroutines.ToArray()) {
 				StopCoroutine(c);
 			}

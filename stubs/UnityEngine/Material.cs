@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.Material): holds colours by shader property name and a main texture; nothing is drawn.
+// Stand-in for the Unity engine (UnityEngine.Material): holds colours by shader property name; nothing is drawn.
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -15,7 +15,7 @@ namespace UnityEngine {
 			colors["_Color"] = Color.white;
 		}
 
-		/// <summary>A copy of source (colours, texture, name).</summary>
+		/// <summary>A copy of source (colours, name).</summary>
 		public Material(Material source) {
 			colors = new Dictionary<string, Color>(source.colors);
 			name = source.name;
@@ -36,6 +36,5 @@ namespace UnityEngine {
 		public void SetColor(string propertyName, Color color) {
 			colors[propertyName] = color;
 		}
-
 	}
 }

@@ -72,9 +72,7 @@ namespace UnityEngine {
 		}
 
 		public void StopAllCoroutines() {
-			foreach (Coroutine c in coroutines.ToArray()) {
-				Engine.StopCoroutine(c);
-			}
+			Engine.StopAll(this);
 		}
 
 		/// <summary>Writes the message to Engine.Out, as Debug.Log.</summary>

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.Object): base of everything the engine owns; a destroyed object equals null.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine {
 
@@ -72,10 +73,7 @@ namespace UnityEngine {
 
 		/// <summary>Keeps the object (its root GameObject) through Application.LoadLevel.</summary>
 		public static void DontDestroyOnLoad(Object target) {
-			GameObject go = target as GameObject;
-			if (go is null && target is Component c) {
-				go = c.gameObject;
-			}
+			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
 			if (go is not null) {
 				go.keptOnLoad = true;
 			}
@@ -83,7 +81,7 @@ namespace UnityEngine {
 
 		/// <summary>The scene's objects and components of that type on active objects, in creation order.</summary>
 		public static Object[] FindObjectsOfType(Type type) {
-			System.Collections.Generic.List<Object> found = new System.Collections.Generic.List<Object>();
+			List<Object> found = new List<Object>();
 			foreach (GameObject go in Engine.SceneObjects) {
 				if (go.destroyed || !go.activeInHierarchy) {
 					continue;

@@ -82,17 +82,15 @@ namespace UnityEngine {
 		}
 
 		public void Rotate(Vector3 eulerAngles, Space relativeTo = Space.Self) {
-			Quaternion q = Quaternion.Euler(eulerAngles);
-			if (relativeTo == Space.Self) {
-				localRot = localRot * q;
-			} else {
-				rotation = q * rotation;
-			}
+			Rotate(Quaternion.Euler(eulerAngles), relativeTo);
 		}
 
 		/// <summary>Turns angle degrees about axis (in own space for Space.Self, else in world space).</summary>
 		public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self) {
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
+			Rotate(Quaternion.AngleAxis(angle, axis), relativeTo);
+		}
+
+		void Rotate(Quaternion q, Space relativeTo) {
 			if (relativeTo == Space.Self) {
 				localRot = localRot * q;
 			} else {
