@@ -9,8 +9,8 @@ namespace UnityEngine {
 
 		static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
 
-		/// <summary>The asset at path (no extension, '/' separated, any case): a file `path.*` (.xml/.txt/.tmx -> TextAsset,
-		/// .wav -> AudioClip, .mat -> Material, .png -> Texture2D), else the prefab the builder makes; null if none.</summary>
+		/// <summary>The asset at path (no extension, '/' separated, any case): a file `path.*` (.xml/.txt -> TextAsset,
+		/// .wav -> AudioClip), else the prefab the builder makes; null if none.</summary>
 		public static Object Load(string path) {
 			Object asset;
 			if (!cache.TryGetValue(path, out asset)) {
@@ -51,12 +51,6 @@ namespace UnityEngine {
 				case ".wav":
 					asset = AudioClip.FromWav(file);
 					break;
-				case ".mat":
-					asset = new Material();
-					break;
-				case ".png":
-					asset = LoadPng(file);
-					break;
 				default:
 					asset = new TextAsset(File.ReadAllText(file));
 					break;
@@ -67,7 +61,7 @@ namespace UnityEngine {
 			return asset;
 		}
 
-		static readonly string[] Extensions = { ".xml", ".txt", ".tmx", ".wav", ".mat", ".png" };
+		static readonly string[] Extensions = { ".xml", ".txt", ".wav" };
 
 		/// <summary>The file for a resource path, its folders and name matched without regard to case; null if none.</summary>
 		static string FindFile(string path) {
@@ -100,21 +94,6 @@ namespace UnityEngine {
 				}
 			}
 			return null;
-		}
-
-		/// <summary>A texture of the png's size (read from its header).</summary>
-		static Texture2D LoadPng(string file) {
-			byte[] head = new byte[24];
-			using (FileStream s = File.OpenRead(file)) {
-				if (s.Read(head, 0, 24) < 24) {
-					return new Texture2D(0, 0);
-				}
-			}
-			return new Texture2D(BigEndian(head, 16), BigEndian(head, 20));
-		}
-
-		static int BigEndian(byte[] b, int at) {
-			return (b[at] << 24) | (b[at + 1] << 16) | (b[at + 2] << 8) | b[at + 3];
 		}
 	}
 }
