@@ -27,17 +27,6 @@ public class GameManager : MonoBehaviour {
 	private static int screenshotNum;
 	
 	/// <summary>
-	/// A 1x1 transparent PNG, written as the screenshot placeholder.
-	/// </summary>
-	private static byte[] BLANK_PNG = {
-		0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0x00, 0x00, 0x00, 0x0D, 0x49, 0x48, 0x44, 0x52,
-		0x00, 0x00, 0x00, 0x01, 0x00, 0x00, 0x00, 0x01, 0x08, 0x06, 0x00, 0x00, 0x00, 0x1F, 0x15, 0xC4,
-		0x89, 0x00, 0x00, 0x00, 0x0D, 0x49, 0x44, 0x41, 0x54, 0x78, 0x9C, 0x63, 0x00, 0x01, 0x00, 0x00,
-		0x05, 0x00, 0x01, 0x0D, 0x0A, 0x2D, 0xB4, 0x00, 0x00, 0x00, 0x00, 0x49, 0x45, 0x4E, 0x44, 0xAE,
-		0x42, 0x60, 0x82
-	};
-	
-	/// <summary>
 	/// While paused the game time stands still (menus read input in LateUpdate and keep working).
 	/// </summary>
 	public bool Pause {
@@ -101,7 +90,7 @@ public class GameManager : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Writes the next free screenshot_NNNN.png into the working directory (blank placeholder image).
+	/// Writes the next free screenshot_NNNN.png into the working directory.
 	/// </summary>
 	public static void CaptureScreenshot() {
 		string name;
@@ -109,7 +98,7 @@ public class GameManager : MonoBehaviour {
 			screenshotNum++;
 			name = "screenshot_" + screenshotNum.ToString("0000") + ".png";
 		} while (File.Exists(name));
-		File.WriteAllBytes(name, BLANK_PNG);
+		Application.CaptureScreenshot(name);
 		print("screenshot " + name);
 	}
 	

@@ -46,10 +46,10 @@ public static class Scenes {
 	}
 	
 	/// <summary>
-	/// The FPS text, hidden until InputGlobal toggles it.
+	/// The FPS readout, hidden until InputGlobal toggles it.
 	/// </summary>
 	public static void BuildFPS() {
-		GameObject fps = new GameObject("GUIFPS", typeof(GUIText));
+		GameObject fps = new GameObject("GUIFPS", typeof(GUIText), typeof(FPSCounter));
 		fps.guiText.text = "FPS";
 		fps.guiText.enabled = false;
 	}

@@ -73,7 +73,7 @@ public class TitleTests {
 		p.Do("release d", "f");
 		Assert.Equal(1f, Time.timeScale);
 		Assert.DoesNotContain("text=", p.Show("GUIFPS"));
-		Assert.Contains("text=", p.Do("g", "show GUIFPS"));
+		Assert.Contains("text=\"60 FPS\"", p.Do("wait 1", "g", "show GUIFPS"));
 		p.Do("v");
 		Assert.DoesNotContain("text=", p.Show("Container/"));
 		Assert.Contains("screenshot_", p.Do("v", "c"));
