@@ -363,7 +363,7 @@ public class BlockField : MonoBehaviour {
 		while (Fits(currentBlock.shape, gx, gy - 1, !currentBlock.isItem)) {
 			gy--;
 		}
-		if (ghost != null && ghost.shape != currentBlock.shape) {
+		if (ghost != null && !currentBlock.isItem && ghost.shape != currentBlock.shape) {
 			RemoveGhost();
 		}
 		if (ghost == null) {
@@ -426,6 +426,12 @@ public class BlockField : MonoBehaviour {
 		waitingForSecureInsertion = false;
 		currentBlock.SetPos(GetCenterPos(), GetGridY() + GRID_HEIGHT - currentBlock.GetShapeHeight());
 		PieceMoved();
+		// The field is full, the piece can't fall into it: the round is lost.
+		if (!CanMove(0, -1)) {
+			SoundManager.I.PlaySound(SOUND_ID.GameOver, SOUND_ID.GameOver_vol);
+			BoardComputer.ShowGameOverReaction();
+			GameManager.RestartLevel();
+		}
 	}
 
 	// Queues a new piece in the inventory bar.

@@ -275,6 +275,24 @@ public class RoundTests {
 	}
 
 	[Fact]
+	public void IncompatibleSignGoesWithTheItemMovedOffTheGun() {
+		Play play = Grassland();
+		ItemBar.INVENTAR.AddItem(2, true);
+		DropBlock first = Piece;
+		play.Do("hold space");
+		Play.Until(() => Piece != first);
+		play.Do("release space");
+		// the ammo item over the enemy, which can't take it; then a fall step and a move off it in one frame
+		Piece.SetPos(Enemy.GetGX(), Piece.GetGY());
+		BlockField.I.UpdateGhost();
+		Assert.NotNull(Enemy.GetComponentInChildren<Incompatible>());
+		BlockField.I.MoveDown();
+		BlockField.I.MoveLeft();
+		play.Do("wait 0.1");
+		Assert.Null(Enemy.GetComponentInChildren<Incompatible>());
+	}
+
+	[Fact]
 	public void SpeedItemWalksTheGunItsMovesThenItsTrajectoryShowsAgain() {
 		Play play = Grassland();
 		// a speed item (5) comes as the round's second piece
@@ -332,6 +350,23 @@ public class RoundTests {
 		Input.SetKey("space", true);
 		Assert.Contains("scene GameScene", play.Do("wait 3"));
 		Assert.True(GameManager.GM.restarted);
+	}
+
+	[Fact]
+	public void ANewPieceThatCannotFallLosesTheRound() {
+		Grassland();
+		GameSim sim = GameSim.I;
+		BlockField.I.RemoveDropBlock();
+		int top = BlockField.GetGridY() + BlockField.GetGridHeight() - 1;
+		for (int x = BlockField.I.GetCenterPos(); x < BlockField.I.GetCenterPos() + 4; x++) {
+			for (int y = top - 4; y < top; y++) {
+				BlockField.I.CreateBlockInGrid(BLOCK_TYPE.STANDARD, 1, x, y);
+			}
+		}
+		AudioClip gameOver = SoundManager.SM.GetSoundClip(SOUND_ID.GameOver);
+		Play.Until(() => System.Array.Exists(SoundManager.SM.GetComponents<AudioSource>(), s => s.clip == gameOver && s.isPlaying), 1);
+		Assert.True(GameManager.GM.restarted);
+		Assert.NotSame(sim, GameSim.I);
 	}
 
 	[Fact]
