@@ -14,6 +14,8 @@ public static class GameScene {
 		GameObject cam = new GameObject("Main Camera", typeof(Camera));
 		cam.tag = "MainCamera";
 		cam.camera.orthographic = true;
+		// Where the field is seen (BlockLevel's 16:9 cameraPos); scripts that never move the camera keep it.
+		cam.transform.position = new Vector3(21.01f, 13.23f, -19.40789f);
 		// The HUD camera: item bars and their flying entries live in its space.
 		GameObject guiCam = new GameObject("GUICamera 2", typeof(Camera));
 		guiCam.camera.orthographic = true;
@@ -80,6 +82,8 @@ public static class GameScene {
 		new GameObject("PreAlphaText", typeof(MeshFilter), typeof(MeshRenderer));
 		GameObject pressSpaceBar = new GameObject("PressSpaceBar", typeof(MeshRenderer), typeof(AudioSource));
 		pressSpaceBar.audio.mute = true;
+		// SpaceShip slides the hint in from here to x 60, and out once space is pressed.
+		pressSpaceBar.transform.position = new Vector3(75f, 0, 0);
 		GameObject confirm = new GameObject("Confirm", typeof(MeshRenderer));
 		confirm.transform.parent = pressSpaceBar.transform;
 		new GameObject("CockpitFG", typeof(MeshFilter), typeof(MeshRenderer));

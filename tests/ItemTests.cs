@@ -50,7 +50,7 @@ public class ItemTests {
 		Assert.Equal(power + 1, player.GetPower());
 		Assert.Equal(hp + 1, player.GetHP());
 
-		Gun gundian = GunUtils.I.FindByLabel("Gundian");
+		Gun gundian = GunUtils.I.FindByLabel("Enemy2");
 		Assert.False(Item.ShowUpgrade(2, gundian));
 		Assert.NotNull(gundian.GetComponentInChildren<Incompatible>());
 		Assert.False(Item.Upgrade(2, gundian));

@@ -17,7 +17,7 @@ public class LevelTests {
 		Assert.Contains("block=28,6", play.Show("Block"));	// the TNT
 		string all = play.Show();
 		Assert.Contains("gun=Player hp=3", all);
-		Assert.Contains("gun=Gundian hp=2", all);
+		Assert.Contains("gun=Enemy2 hp=2", all);
 		Assert.Contains("sprite=MINIMAP_CLOUDS/2", all);
 		Assert.Contains("sprite=SUN/1", all);
 		AudioClip day = SoundManager.SM.GetMusicClip(MUSIC_ID.DAY);

@@ -331,6 +331,20 @@ public class RoundTests {
 	}
 
 	[Fact]
+	public void EnemyTurnsItsAimToTheClosestPlayerEachRound() {
+		Play play = Grassland();
+		Gun enemy = Enemy;
+		ToAiming();
+		Play.Until(() => enemy.active && !enemy.lockShotMode && BlockField.I.objectsToWait.Count == 0, 5);
+		// with Player2 gone, the next round's aim turns from its spot to Player's
+		Remove(P2);
+		play.Do("space");
+		Play.Until(() => GameSim.I.mode == MODE.MODE_NEXTROUND);
+		Play.Until(() => BlockField.I.objectsToWait.Count == 0, 5);
+		Assert.Equal(P1.GetGX(), enemy.DrawTrajectory().x);
+	}
+
+	[Fact]
 	public void ShootingTheGoalEndsTheLevel() {
 		Play play = Grassland();
 		Remove(Enemy);
