@@ -20,7 +20,7 @@ public class Host {
 		Engine.Step();
 	}
 
-	/// <summary>Runs commands until the input ends, quit is given or the game quits.</summary>
+	/// <summary>Runs commands until the input ends, quit is given or the game quits; then the application quits.</summary>
 	public void Run(TextReader input) {
 		string line;
 		while (!Engine.QuitRequested && (line = input.ReadLine()) != null) {
@@ -28,6 +28,7 @@ public class Host {
 				break;
 			}
 		}
+		Engine.Quit();
 	}
 
 	/// <summary>Carries out one command; false when the run is over.</summary>

@@ -611,11 +611,14 @@ public class GunUtils : MonoBehaviour {
                         if (PickGunAt(gx, gy, g) != null && PickGunAt(gx, gy, g).isEnemy != g.isEnemy)
                         {
                             // Both hits use HP read before either hit lands, so the outcome does
-                            // not depend on which of the two is processed first.
+                            // not depend on which of the two is processed first. A harmless gun
+                            // neither hits nor is hit.
                             Gun pg = PickGunAt(gx, gy, g);
 							int hp = pg.GetHP();
-                            g.Hit(hp, pg);
-                            pg.Hit(g.GetHP(), g);
+                            if (!g.isHarmless && !pg.isHarmless) {
+                                g.Hit(hp, pg);
+                                pg.Hit(g.GetHP(), g);
+                            }
                         }
                         else
                         {

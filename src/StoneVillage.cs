@@ -228,9 +228,9 @@ public class StoneVillage : CoreScript {
 				int x = captain.GetGX();
 				int y = captain.GetGY()-1;
 				
-				// Removes the green tiles near the landing spot: the cell under the captain and the
-				// two cells left of him. KillGreen skips cells that hold something else.
-				KillGreen(x, y);
+				// Removes the green tiles near the landing spot: the fixed column 90 and the two
+				// cells left of the captain. KillGreen skips cells that hold something else.
+				KillGreen(90, y);
 				KillGreen(captain.GetGX()-1, y+1);
 				KillGreen(captain.GetGX()-1, y);
 				

@@ -173,6 +173,16 @@ public class RoundTests {
 	}
 
 	[Fact]
+	public void SafeIsSavedWhenThePlayerQuits() {
+		Play play = Grassland();
+		int tileID = Piece.tileID;
+		play.Do("x", "wait 1");
+		play.host.Run(new System.IO.StringReader("escape\nup\nspace\n"));	// QUIT
+		new Play(false, play.SaveDir);
+		Assert.Equal(tileID, SaveGame.SG.GetSafe()[0].tileID);
+	}
+
+	[Fact]
 	public void TouchOnASafeSlotGivesItsPieceBack() {
 		Play play = Grassland();
 		play.Do("x", "wait 1");
@@ -394,6 +404,20 @@ public class RoundTests {
 		// each took the other's hp as damage: the enemy is gone, the player hurt
 		Assert.DoesNotContain(enemy, GunUtils.I.guns);
 		Assert.InRange(P1.GetHP(), 1, 2);
+	}
+
+	[Fact]
+	public void HarmlessCharacterNeitherHitsNorIsHitInAClash() {
+		Play play = Grassland();
+		Remove(P2);
+		Gun enemy = Enemy;
+		enemy.isHarmless = true;
+		int hp = P1.GetHP();
+		enemy.b.SetPos(7, 8);
+		enemy.b.AdaptOldPos();
+		ToAiming();
+		Assert.Contains(enemy, GunUtils.I.guns);
+		Assert.Equal(hp, P1.GetHP());
 	}
 
 	[Fact]

@@ -100,6 +100,19 @@ namespace UnityEngine {
 			}
 		}
 
+		/// <summary>The application quits as Unity does: the scene's objects are destroyed with their OnDestroy, then those
+		/// kept by DontDestroyOnLoad.</summary>
+		public static void Quit() {
+			foreach (bool kept in new[] { false, true }) {
+				foreach (GameObject go in sceneObjects.ToArray()) {
+					if (go.transform.parentTransform is null && go.keptOnLoad == kept) {
+						DestroyNow(go, true);
+					}
+				}
+			}
+			Compact();
+		}
+
 		/// <summary>One frame of 1/60 s scaled by Time.timeScale: input edges, Start, FixedUpdate steps, Update, coroutines,
 		/// LateUpdate, then the pending Destroy calls and a pending Application.LoadLevel.</summary>
 		public static void Step() {
