@@ -189,8 +189,8 @@ public class Gundian : MonoBehaviour
         
         GameManager.DelayCallback(2.5f, () =>
         {
-            // Only guns whose label lacks "Gundian" unlock and start aiming here.
-            if (g.label.IndexOf("Gundian") == -1)
+            // Only guns whose label lacks "Gundian" unlock and start aiming here, if not destroyed meanwhile.
+            if (g != null && g.label.IndexOf("Gundian") == -1)
             {
                 g.lockShotMode = false;
                 g.SetAngle(g.angleStart);

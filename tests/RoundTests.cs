@@ -341,6 +341,16 @@ public class RoundTests {
 	}
 
 	[Fact]
+	public void EnemyDestroyedWhileWakingStartsNothingMore() {
+		Play play = Grassland();
+		Gun enemy = Enemy;
+		ToAiming();
+		Play.Until(() => enemy.active);
+		Remove(enemy);
+		Assert.DoesNotContain("couldn't be started", play.Do("wait 3"));
+	}
+
+	[Fact]
 	public void EnemyTurnsItsAimToTheClosestPlayerEachRound() {
 		Play play = Grassland();
 		Gun enemy = Enemy;
