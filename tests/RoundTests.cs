@@ -61,6 +61,15 @@ public class RoundTests {
 		Assert.Fail(g.label + " can't hit " + gx + "," + gy);
 	}
 
+	// The item comes as the round's second piece: the first is dropped with Action held.
+	static void ItemAsNextPiece(Play play, int item) {
+		ItemBar.INVENTAR.AddItem(item, true);
+		DropBlock first = Piece;
+		play.Do("hold space");
+		Play.Until(() => Piece != first);
+		play.Do("release space");
+	}
+
 	static void Remove(Gun g) {
 		g.Remove();
 		Engine.Step();
@@ -287,11 +296,7 @@ public class RoundTests {
 	[Fact]
 	public void IncompatibleSignGoesWithTheItemMovedOffTheGun() {
 		Play play = Grassland();
-		ItemBar.INVENTAR.AddItem(2, true);
-		DropBlock first = Piece;
-		play.Do("hold space");
-		Play.Until(() => Piece != first);
-		play.Do("release space");
+		ItemAsNextPiece(play, 2);
 		// the ammo item over the enemy, which can't take it; then a fall step and a move off it in one frame
 		Piece.SetPos(Enemy.GetGX(), Piece.GetGY());
 		BlockField.I.UpdateGhost();
@@ -305,12 +310,8 @@ public class RoundTests {
 	[Fact]
 	public void SpeedItemWalksTheGunItsMovesThenItsTrajectoryShowsAgain() {
 		Play play = Grassland();
-		// a speed item (5) comes as the round's second piece
-		ItemBar.INVENTAR.AddItem(5, true);
-		DropBlock first = Piece;
-		play.Do("hold space");
-		Play.Until(() => Piece != first);
-		play.Do("release space");
+		// a speed item (5)
+		ItemAsNextPiece(play, 5);
 		Assert.True(Piece.isItem);
 		int gx = P1.GetGX();
 		Piece.SetPos(gx, Piece.GetGY());

@@ -81,11 +81,7 @@ namespace UnityEngine {
 		/// scene with SceneBuilder and then runs Awake of the new scripts.</summary>
 		public static void LoadScene(string name) {
 			pendingLevel = null;
-			foreach (GameObject go in sceneObjects.ToArray()) {
-				if (go.transform.parentTransform is null && !go.keptOnLoad) {
-					DestroyNow(go, true);
-				}
-			}
+			DestroyRoots(false);
 			Compact();
 			Application.loadedLevelName = name;
 			Time.LevelLoaded();
@@ -103,14 +99,18 @@ namespace UnityEngine {
 		/// <summary>The application quits as Unity does: the scene's objects are destroyed with their OnDestroy, then those
 		/// kept by DontDestroyOnLoad.</summary>
 		public static void Quit() {
-			foreach (bool kept in new[] { false, true }) {
-				foreach (GameObject go in sceneObjects.ToArray()) {
-					if (go.transform.parentTransform is null && go.keptOnLoad == kept) {
-						DestroyNow(go, true);
-					}
+			DestroyRoots(false);
+			DestroyRoots(true);
+			Compact();
+		}
+
+		/// <summary>Destroys at once the root objects kept by DontDestroyOnLoad, or the others, with their children.</summary>
+		static void DestroyRoots(bool kept) {
+			foreach (GameObject go in sceneObjects.ToArray()) {
+				if (go.transform.parentTransform is null && go.keptOnLoad == kept) {
+					DestroyNow(go, true);
 				}
 			}
-			Compact();
 		}
 
 		/// <summary>One frame of 1/60 s scaled by Time.timeScale: input edges, Start, FixedUpdate steps, Update, coroutines,
