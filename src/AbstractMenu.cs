@@ -9,11 +9,10 @@ public abstract class AbstractMenu : MonoBehaviour {
 	
 	public enum MenuItemArrange { ABOVE, CENTER, BELLOW };
 	/// <summary>
-	/// These are static, so every menu subclass shares them, and the most recent Initialize sets
-	/// them.
+	/// Each menu's own, set by its Initialize.
 	/// </summary>
-	protected static float CONTAINER_Y;
-	protected static float MENU_ITEM_DISTANCE;
+	protected float CONTAINER_Y;
+	protected float MENU_ITEM_DISTANCE;
 	public GameObject guiCam;
 	public GameObject menuItemPrototype;
 	public GameObject container;

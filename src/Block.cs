@@ -148,8 +148,8 @@ public class Block : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Returns true when the block counts as destroyed; gun hits and blocks with hp left return
-	/// false.
+	/// Returns true when a bullet flies on (items, blocks that had no hp); gun hits and blocks that
+	/// had hp return false, even when this hit breaks them, so the bullet stops there.
 	/// </summary>
 	public bool Hit(int power, Gun owner, bool isTNT=false,bool hideExplosion=false) 
 	{
@@ -232,9 +232,9 @@ public class Block : MonoBehaviour {
 
 				// wasser oben ändern
 				if(type == BLOCK_TYPE.LIQUID) {
-					// Checks the cell at gy-1 and turns tile 74 into 73 with its water-top
+					// Checks the cell above (gy+1) and turns tile 74 into 73 with its water-top
 					// animation.
-					Cell upper=BlockLevel.GetCell(gx,gy-1);
+					Cell upper=BlockLevel.GetCell(gx,gy+1);
 					if(upper.type== BLOCK_TYPE.LIQUID && upper.tileID==74) {
 						upper.tileID=73;
 						upper.block.GetComponent<TerrainBlock>().StartWaterTopAni();

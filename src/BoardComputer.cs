@@ -204,9 +204,9 @@ public class BoardComputer : MonoBehaviour
     public void FlyByX(int gx, float timeMulti = 1)
     {
         hasFlightFinished = false; 
-        // timeMulti scales the duration. Moving 6 cells with timeMulti 2 takes 6/4*2 = 3 s. This
-        // method leaves isBreathing alone, so OnFlyFinish restarts breathing only if it was
-        // already off.
+        // The tween stop below ends the breathing, so OnFlyFinish restarts it.
+        isBreathing = false;
+        // timeMulti scales the duration. Moving 6 cells with timeMulti 2 takes 6/4*2 = 3 s.
         float moveStep = Mathf.Abs(gx) / flySpeedDiv * timeMulti;
         // Stops any running tween, breathing included, so the relative move starts from the
         // current position and is not stacked on another move.
@@ -320,9 +320,11 @@ public class BoardComputer : MonoBehaviour
     {
         isActive = false;
         mode = MOOD.OFF;
-        // Only Blink is stopped. RandomFlicker, FlickerLines and Speak keep running while hidden.
-        // Flicker does nothing while isActive is false.
+        // Activate starts Blink, RandomFlicker and FlickerLines again. Speak keeps running while
+        // hidden.
         StopCoroutine("Blink");
+        StopCoroutine("RandomFlicker");
+        StopCoroutine("FlickerLines");
         this.gameObject.SetVisibility(false);
     }
 

@@ -25,7 +25,7 @@ public class Bullet : MonoBehaviour {
 	void Start () {
 		// The start is offset by two velocity steps so the bullet appears ahead of its spawn
 		// point.
-		transform.position = pos + vel * 2;
+		transform.position = pos + vel * 2 * Time.fixedDeltaTime;
 		spritemap.Initialize(ATLAS_ID.BULLETS);
 		spritemap.SetFrameNum(1);
 	}
@@ -114,11 +114,10 @@ public class Bullet : MonoBehaviour {
 		return result;
 	}
 
-	// Update is called once per frame
-	void Update () {
+	// Runs at the fixed physics rate, so the arc follows elapsed game time and matches the drawn
+	// trajectory, whatever the frame rate.
+	void FixedUpdate () {
 		if (active) {
-			// The fixed time step is used even though this runs in Update, so the arc's speed
-			// follows the frame rate rather than elapsed time.
 			vel += G * Time.fixedDeltaTime;							//Change the velocity vector a tiny bit, so the bullet could fly in a curve
 			pos += vel * Time.fixedDeltaTime;						//Set new bullet's coords which differ from the prev a tiny bit
 			gameObject.transform.position = pos + pivot;		//Move it in game

@@ -17,6 +17,7 @@ public class Countdown : MonoBehaviour
 	{
 		this.time = this.START_TIME;
 		this.textfield.text = this.time.ToString();
+		this.SetAlpha(this.TRANS);
 		
 		// Started by name so Hide can stop it with StopCoroutine("UpdateTime"), which only stops
 		// coroutines started by name.
@@ -64,7 +65,6 @@ public class Countdown : MonoBehaviour
 		{
 			if (--this.time >= 0)
 			{
-				this.time++;
 				this.textfield.text = this.time.ToString();			
 			}
 			else

@@ -615,9 +615,10 @@ public class GunUtils : MonoBehaviour {
                             // neither hits nor is hit.
                             Gun pg = PickGunAt(gx, gy, g);
 							int hp = pg.GetHP();
+							int ownHP = g.GetHP();
                             if (!g.isHarmless && !pg.isHarmless) {
                                 g.Hit(hp, pg);
-                                pg.Hit(g.GetHP(), g);
+                                pg.Hit(ownHP, g);
                             }
                         }
                         else

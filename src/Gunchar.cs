@@ -139,17 +139,17 @@ public class Gunchar : MonoBehaviour
 			SetPrisoner();
 		
 		//GET SPEECHBUBBLE SND
-		if (g.label.IndexOf ("Captain") != -1)
+		if (g.label != null && g.label.IndexOf ("Captain") != -1)
 		{
 			speechBubbleSfx = "SpeechBubble2";		
-		}else if (g.label.IndexOf ("Commander") != -1)
+		}else if (g.label != null && g.label.IndexOf ("Commander") != -1)
 		{
 			speechBubbleSfx = "SpeechBubble1";
 		}
 		
 		// This runs after the Captain/Commander checks, so a label containing "Player" always ends
 		// up with SpeechBubble2.
-		if (g.label.IndexOf ("Player") != -1)
+		if (g.label != null && g.label.IndexOf ("Player") != -1)
 		{
 			speechBubbleSfx = "SpeechBubble2";		
 		}
@@ -295,7 +295,10 @@ public class Gunchar : MonoBehaviour
 			
 			if (BlockField.IsGunPassable (GetGX(), GetGY(), g.dir) && !BlockField.isDeathFall(GetGX()+g.dir, GetGY()))
 			{
-				g.MoveRight ();
+				if (g.dir == 1)
+					g.MoveRight ();
+				else
+					g.MoveLeft ();
 				g.stuckCnt = 0;
 			}
 			else

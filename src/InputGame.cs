@@ -88,8 +88,8 @@ public class InputGame : InputManager {
 					actionReleased = false;
 				}
 				
-				// for fast climber
-				if (Input.GetButtonUp("Action")){
+				// for fast climber: the key's state, as a one-frame release falls between the 0.1 s ticks
+				if (!InputManager.I.GetInput(INPUT.Action)){
 					actionReleased = true;
 				}
 				

@@ -169,10 +169,12 @@ public class SoundManager : MonoBehaviour {
 			if(!source.isPlaying) {
 				source.clip = audioClip;
 				source.loop = loop;
-				// Every looping clip, sound or music, starts at the music volume unless the caller
-				// sets a volume afterwards.
+				// Every looping clip, sound or music, starts at the music volume, every other clip at
+				// the sound volume, unless the caller sets a volume afterwards.
 				if(loop) {
 					source.volume=volumeMusic;
+				} else {
+					source.volume=volumeSound;
 				}
 				source.Play();
 				return i;

@@ -65,7 +65,7 @@ public class TerrainBlock : MonoBehaviour {
 	public static float GetRandomShade(int tileID) {
 		// Result is 1 minus step times the type's shade factor, e.g. step 0.1 with factor 1 gives
 		// 0.9, so blocks only ever darken.
-		return  1 - TerrainBlock.shades[UnityEngine.Random.Range(0,TerrainBlock.shades.Length-1)] * BlockLevel.GetTypeInfo(tileID).shade;
+		return  1 - TerrainBlock.shades[UnityEngine.Random.Range(0,TerrainBlock.shades.Length)] * BlockLevel.GetTypeInfo(tileID).shade;
 	}
 	
 	

@@ -49,9 +49,7 @@ public class Toplimit : MonoBehaviour
 	    while (t <= 1.0)
 		{
 	        t += Time.deltaTime/1f;
-			// Subtracting the running t makes the fade speed up. At 60 fps alpha reaches 0 after
-			// about 11 frames, then goes negative until t passes 1.
-			a -= t;
+			a = 1f - t;
 			
 	        Block.Colorize(this.gameObject, new Color(1f, 1f, 1f, a));
 			

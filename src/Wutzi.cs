@@ -138,7 +138,8 @@ public class Wutzi : MonoBehaviour {
 			// Steps only when the next cell is passable and is not a deadly drop; otherwise it
 			// hops in place and counts the failed try in stuckCnt.
 			if(BlockField.IsGunPassable(GetGX(), GetGY(), g.dir) && !BlockField.isDeathFall(GetGX()+g.dir, GetGY())) {
-				g.MoveRight();
+				if(g.dir == 1) g.MoveRight();
+				else g.MoveLeft();
 				g.stuckCnt = 0;
 			}
 			else {

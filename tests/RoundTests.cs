@@ -103,6 +103,8 @@ public class RoundTests {
 				Assert.Equal(shape[i][j] >= 1, b != null && b.fromUser && b.GetComponent<TerrainBlock>() != null);
 			}
 		}
+		play.Do("wait 0.1");
+		Assert.True(InputGame.I.actionReleased);
 	}
 
 	[Fact]
@@ -255,6 +257,27 @@ public class RoundTests {
 	}
 
 	[Fact]
+	public void AFlyingBulletHoldsStillWhileTheGameIsPaused() {
+		Play play = Grassland();
+		Remove(Enemy);
+		ToAiming();
+		P2.Mute();
+		play.Do("space", "escape");
+		Vector3 pos = Bullet.bullets[0].pos;
+		play.Do("wait 0.5");
+		Assert.Equal(pos, Bullet.bullets[0].pos);
+	}
+
+	[Fact]
+	public void AHitOnTheWaterSurfaceLeavesTheWaterBelowIt() {
+		Grassland();
+		Block surface = BlockField.GetBlockFromCell(19, 3);
+		Assert.Equal(73, surface.tileID);
+		surface.Hit(1, P1);
+		Assert.Equal(74, BlockLevel.GetCell(19, 2).tileID);
+	}
+
+	[Fact]
 	public void TntExplodesItsShapeAndTheFuseBurnsAlong() {
 		Play play = Grassland();
 		Remove(Enemy);
@@ -307,18 +330,23 @@ public class RoundTests {
 		Assert.Null(Enemy.GetComponentInChildren<Incompatible>());
 	}
 
-	[Fact]
-	public void SpeedItemWalksTheGunItsMovesThenItsTrajectoryShowsAgain() {
+	[Theory]
+	[InlineData(1)]
+	[InlineData(-1)]
+	public void SpeedItemWalksTheGunItsMovesThenItsTrajectoryShowsAgain(int dir) {
 		Play play = Grassland();
+		if (dir == -1) {
+			P1.TurnLeft();
+		}
 		// a speed item (5)
 		ItemAsNextPiece(play, 5);
 		Assert.True(Piece.isItem);
 		int gx = P1.GetGX();
 		Piece.SetPos(gx, Piece.GetGY());
 		ToAiming();
-		// the speed item's three moves in a row, up over the item at 10,6
+		// the speed item's three moves in a row the way the gun faces, right up over the item at 10,6
 		Play.Until(() => GunUtils.I.speedGun == null, 3);
-		Assert.Equal(gx + 3, P1.GetGX());
+		Assert.Equal(gx + 3 * dir, P1.GetGX());
 		Play.Until(() => GameSim.I.mode == MODE.MODE_WAIT && !P1.busy, 3);
 		Assert.Contains(P1.GetComponentInChildren<Trajectory>().pixel, px => px.renderer.enabled);
 	}
@@ -409,12 +437,14 @@ public class RoundTests {
 		Play play = Grassland();
 		Remove(P2);
 		Gun enemy = Enemy;
+		P1.SetHP(4);
+		enemy.SetHP(3);
 		enemy.b.SetPos(7, 8);
 		enemy.b.AdaptOldPos();
 		ToAiming();
-		// each took the other's hp as damage: the enemy is gone, the player hurt
+		// each took the other's hp from before the clash as damage: the enemy is gone, the player hurt
 		Assert.DoesNotContain(enemy, GunUtils.I.guns);
-		Assert.InRange(P1.GetHP(), 1, 2);
+		Assert.Equal(1, P1.GetHP());
 	}
 
 	[Fact]

@@ -16,6 +16,13 @@ public class TitleTests {
 	}
 
 	[Fact]
+	public void GuiCameraDrawsOverTheSceneClearingOnlyDepth() {
+		new Play();
+		Assert.Equal(CameraClearFlags.Depth, GameObject.Find("GUICam").camera.clearFlags);
+		Assert.NotEqual(CameraClearFlags.Depth, GameObject.Find("Main Camera").camera.clearFlags);
+	}
+
+	[Fact]
 	public void OptionsStayAfterANewStart() {
 		Play p = new Play();
 		// main menu, OPTIONS; MUSIC off; SOUND off; LANGUAGE next
