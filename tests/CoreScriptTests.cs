@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The level scripts' base and their speech bubbles (issue 7): CoreScript's handlers, the bubble
+/// The level scripts' base and their speech bubbles: CoreScript's handlers, the bubble
 /// rules of ScriptUtils on the GameScene's SpeechBubble objects.
 /// </summary>
 public class CoreScriptTests {

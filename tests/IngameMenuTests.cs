@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The pause menu of GameScene (issue 4): escape opens it and pauses, its entries continue, leave
+/// The pause menu of GameScene: escape opens it and pauses, its entries continue, leave
 /// for the world map or the title, or quit.
 /// </summary>
 public class IngameMenuTests {

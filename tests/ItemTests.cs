@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Items, upgrades and TNT in GRASSLAND (issue 6): blocks are hit with Block.Hit as a bullet of the
+/// Items, upgrades and TNT in GRASSLAND: blocks are hit with Block.Hit as a bullet of the
 /// player hits them.
 /// </summary>
 public class ItemTests {

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Loading a level (issue 4): the map files, the parser's paths, the grid and what is built from it.
+/// Loading a level: the map files, the parser's paths, the grid and what is built from it.
 /// </summary>
 public class LevelTests {
 

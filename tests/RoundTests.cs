@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The round loop (issues 5 and 6) in GRASSLAND: the falling piece, landing, pillowing, the safe,
+/// The round loop in GRASSLAND: the falling piece, landing, pillowing, the safe,
 /// aiming and firing, items, enemies, winning and losing, and the order of the modes.
 /// </summary>
 public class RoundTests {

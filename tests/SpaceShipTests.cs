@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 7: the spaceship level played from the title (demo) to the world map with scripted keys.
+/// The spaceship level played from the title (demo) to the world map with scripted keys.
 /// </summary>
 public class SpaceShipTests {
 

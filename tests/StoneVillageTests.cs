@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 8: the level scripts StoneVillage and Training, entered from the world map as a player does.
+/// The level scripts StoneVillage and Training, entered from the world map as a player does.
 /// </summary>
 public class StoneVillageTests {
 

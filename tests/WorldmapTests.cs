@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 3: the world map, reached from the title's PLAY, its selection, entering a map and its
+/// The world map, reached from the title's PLAY, its selection, entering a map and its
 /// pause menu.
 /// </summary>
 public class WorldmapTests {
