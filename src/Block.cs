@@ -213,10 +213,10 @@ public class Block : MonoBehaviour {
 						// chanceDrop is the chance of no drop: with 0.7 an item drops about 30% of
 						// the time.
 						if(Random.value > chanceDrop) {
-							Block cp = Item.Create(itemID, GetGX(), GetGY(), BlockField.BF.gameObject,true);
+							Block itemBlock = Item.Create(itemID, GetGX(), GetGY(), BlockField.BF.gameObject,true);
 
 							if(observer != null) 
-								observer.SendMessage("NoticeBlockItem",cp,SendMessageOptions.DontRequireReceiver);
+								observer.SendMessage("NoticeBlockItem",itemBlock,SendMessageOptions.DontRequireReceiver);
 						}
 					}
 

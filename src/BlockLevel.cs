@@ -209,8 +209,7 @@ public class BlockLevel : MonoBehaviour
                 // A gun with no name attribute keeps the default label.
                 if (gunsXML.GetValue("object>" + i + ">@name") != null)
                 {
-                    string s = gunsXML.GetValue("object>" + i + ">@name");
-                    cell.gunInitObj.label = s;
+                    cell.gunInitObj.label = gunsXML.GetValue("object>" + i + ">@name");
                 }
 
                 switch (tileID)
@@ -253,7 +252,7 @@ public class BlockLevel : MonoBehaviour
                         case "holdOnActivation": cell.gunInitObj.holdOnActivation = true; break;
                         // The value may be an enum name or its number, since Enum.Parse accepts
                         // both.
-                        case "subType": cell.gunInitObj.charSubType = (CHAR_SUBTYPE)(int)System.Enum.Parse(typeof(CHAR_SUBTYPE), value); break;
+                        case "subType": cell.gunInitObj.charSubType = (CHAR_SUBTYPE)System.Enum.Parse(typeof(CHAR_SUBTYPE), value); break;
 
                     }
                 }
@@ -618,7 +617,7 @@ public class BlockLevel : MonoBehaviour
                         string prop = mapInfos.GetValue("object>" + i + ">properties>0>property>" + j + ">@name");
                         switch (prop)
                         {
-                            case "goalType": cell.itemInitObj.goalType = (GOAL_TYPE)(int)System.Enum.Parse(typeof(GOAL_TYPE), value); break;
+                            case "goalType": cell.itemInitObj.goalType = (GOAL_TYPE)System.Enum.Parse(typeof(GOAL_TYPE), value); break;
                         }
                     }
                 }

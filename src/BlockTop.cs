@@ -42,11 +42,11 @@ public class BlockTop : MonoBehaviour {
 			int gy = transform.parent.transform.parent.GetComponent<Block>().GetGY();
 			int tileID = BlockLevel.grid[gx, gy + 1].tileID;
 
-			// The wrap is checked before the increment, so rnd stays within 0..DECO_COUNT-1.
+			// The wrap is checked before the increment, so variant stays within 0..DECO_COUNT-1.
 			if (lastDeco == DECO_COUNT) {
 				lastDeco = 0;
 			}
-			int rnd = lastDeco++;
+			int variant = lastDeco++;
 			DECO_TYPE deco = BlockLevel.decoType;
 			if (deco == DECO_TYPE.WOODLAND) {
 				if (BlockLevel.GetBGCell(gx, gy).type == BLOCK_TYPE.FLOAT && BlockLevel.GetBGCell(gx, gy).tileID >= TerrainBlock.caveTiles) {
@@ -59,8 +59,8 @@ public class BlockTop : MonoBehaviour {
 
 			transform.localPosition = new Vector3(0, 1, BlockField.GetLayer(LAYER.BLOCKBOTTOM));
 			// Each variant row is SPRITE_WIDTH frames wide, and the deco type selects a column
-			// through offsets. For example, rnd 2 with offset 4 gives frame 2*12+4 = 28.
-			int spriteNum = rnd * SPRITE_WIDTH + (offsets[(int)deco] - 1) + 1;
+			// through offsets. For example, variant 2 with offset 4 gives frame 2*12+4 = 28.
+			int spriteNum = variant * SPRITE_WIDTH + (offsets[(int)deco] - 1) + 1;
 			sm.SetFrameNum(spriteNum);
 
 			if (deco == DECO_TYPE.WOODLAND || deco == DECO_TYPE.JUNGLE) {

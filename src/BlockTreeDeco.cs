@@ -25,11 +25,11 @@ public class BlockTreeDeco : MonoBehaviour {
 		cell = BlockLevel.GetCell(gx + 1, gy);
 		if (cell.type == BLOCK_TYPE.NONE || (cell.type == BLOCK_TYPE.STICKY && cell.tileID == 7)) {
 			if (Random.value > 0.1f) {
-				GameObject decorator2 = (GameObject)Instantiate(Resources.Load("BlockTreeDeco"));
-				decorator2.transform.parent = parent.transform;
-				BlockTreeDeco comp2 = decorator2.GetComponent<BlockTreeDeco>();
-				comp2.side = 1;
-				comp2.animate = !GunUtils.I.introMode;
+				GameObject decorator = (GameObject)Instantiate(Resources.Load("BlockTreeDeco"));
+				decorator.transform.parent = parent.transform;
+				BlockTreeDeco comp = decorator.GetComponent<BlockTreeDeco>();
+				comp.side = 1;
+				comp.animate = !GunUtils.I.introMode;
 			}
 		}
 	}
@@ -52,7 +52,7 @@ public class BlockTreeDeco : MonoBehaviour {
 	private void Start() {
 		Spritemap sm = GetComponent<Spritemap>();
 		sm.Initialize(ATLAS_ID.DECO_TREE);
-		transform.localPosition = new Vector3((float)side, 0, BlockField.GetLayer(LAYER.TOP));
+		transform.localPosition = new Vector3(side, 0, BlockField.GetLayer(LAYER.TOP));
 
 		int spriteNum = 1;
 		int offset = 0;

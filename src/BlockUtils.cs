@@ -26,16 +26,16 @@ public class BlockUtils : MonoBehaviour {
 	/// </summary>
 	public static Vector2 GetFreeRandomPos(Vector2 startPos) {
 		bool search = true;
-		int[,] arr = new int[4,2] {{0,-1},{0,1},{-1,0},{1,0}};
-		int idx = Random.Range(0, arr.GetLength(0));
-		Vector2 pos = new Vector2(startPos.x + arr[idx,0], startPos.y + arr[idx,1]);
+		int[,] dirs = new int[4,2] {{0,-1},{0,1},{-1,0},{1,0}};
+		int idx = Random.Range(0, dirs.GetLength(0));
+		Vector2 pos = new Vector2(startPos.x + dirs[idx,0], startPos.y + dirs[idx,1]);
 		int trys = 20;
 		while (search) {
-			if (BlockField.IsInViewXY((int)pos.x, (int)pos.y) && (int)BlockLevel.GetCell((int)pos.x, (int)pos.y).type == 0) {
+			if (BlockField.IsInViewXY((int)pos.x, (int)pos.y) && BlockLevel.GetCell((int)pos.x, (int)pos.y).type == BLOCK_TYPE.NONE) {
 				return pos;						
 			}
-			idx = Random.Range(0, arr.GetLength(0));
-			pos = new Vector2(startPos.x + arr[idx,0], startPos.y + arr[idx,1]);			
+			idx = Random.Range(0, dirs.GetLength(0));
+			pos = new Vector2(startPos.x + dirs[idx,0], startPos.y + dirs[idx,1]);			
 			if (--trys <= 0) {
 				search = false;
 			}
