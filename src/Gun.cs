@@ -97,11 +97,6 @@ public class Gun : MonoBehaviour {
 		b = GetComponent<Block>();
 		b.isTerrain = false;
 
-		// components, component and type are computed but not read anywhere in Awake.
-		var components = this.gameObject.GetComponents<Component>();
-		var component = components[components.Length - 1];
-		var type = component.GetType().FullName;
-
 		main = transform.FindChild("Main").gameObject;
 		armor = main.transform.FindChild("Armor").gameObject.GetComponent<Spritemap>();
 		ammo = main.transform.FindChild("Ammo").gameObject.GetComponent<Spritemap>();
@@ -181,20 +176,20 @@ public class Gun : MonoBehaviour {
 
 		armor.gameObject.renderer.enabled = showArmor;
 
-		int[] index = new int[hp];
+		int[] armorFrames = new int[hp];
 		for (int i=1; i<=hp; i++) {
-			index[i-1] = i;
+			armorFrames[i-1] = i;
 		}
-		int armorAni = armor.AddAnim(index, spd, false);
+		int armorAni = armor.AddAnim(armorFrames, spd, false);
 		armor.Play(armorAni);
 
 		ammo.gameObject.renderer.enabled = showAmmo;
 
-		int[] index2 = new int[power];
+		int[] ammoFrames = new int[power];
 		for (int i=1; i<=power; i++) {
-			index2[i-1] = i;
+			ammoFrames[i-1] = i;
 		}
-		int ammoAni = ammo.AddAnim(index2, spd, false);
+		int ammoAni = ammo.AddAnim(ammoFrames, spd, false);
 		ammo.Play(ammoAni);
 	}
 
@@ -679,10 +674,6 @@ public class Gun : MonoBehaviour {
 
 	public void StartSweating() {
 		GameObject particle = GameObject.Instantiate(Resources.Load("SweatParticle")) as GameObject;
-
-		Vector3 pos = transform.position;
-		pos.x += 0.5f;
-		pos.y -= 0.5f;
 
 		particle.transform.parent = this.transform;
 		particle.transform.position = new Vector3(0, 0, 0);

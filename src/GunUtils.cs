@@ -10,7 +10,7 @@ public class GunUtils : MonoBehaviour {
 	public Crosshair crosshair;
 	public Crosshair crosshairHUD;
 	
-	public int shotGunsLeft;
+	public int nextGunIndex;
 	public int walkingGuns;
 	
 	public bool introMode = true;
@@ -35,12 +35,12 @@ public class GunUtils : MonoBehaviour {
 	public static string NAME_GUNCHAR = "Gunchar";
 	
 	/// <summary>
-	/// Rotates p counter-clockwise by deg degrees in the XY plane; 0.017453292 is pi/180. z is
-	/// kept. E.g. (0,1) by 90 gives about (-1,0).
+	/// Rotates p counter-clockwise by deg degrees in the XY plane. z is kept.
+	/// E.g. (0,1) by 90 gives about (-1,0).
 	/// </summary>
 	public static Vector3 RotateXY(Vector3 p, float deg) {
-		float _c = Mathf.Cos(deg*0.017453292f);
-		float _s = Mathf.Sin(deg*0.017453292f);
+		float _c = Mathf.Cos(deg*Mathf.Deg2Rad);
+		float _s = Mathf.Sin(deg*Mathf.Deg2Rad);
 		float x = p.x * _c - p.y * _s;
 		float y = p.y * _c + p.x * _s;
 		
@@ -215,7 +215,7 @@ public class GunUtils : MonoBehaviour {
 		
 		for(int i = 0; i < count; i++) {
 			g = guns[i];
-			if(!g.isEnemy && isRreadyForAction(g)) {
+			if(!g.isEnemy && isReadyForAction(g)) {
 				g.ActivateInfos(true);
 			}
 		}
@@ -370,7 +370,7 @@ public class GunUtils : MonoBehaviour {
 	/// </summary>
 	public void InitFireGuns() {
 		Bullet.bullets = new List<Bullet>();
-		shotGunsLeft = 0;
+		nextGunIndex = 0;
 		current = null;
 	}
 	
@@ -379,7 +379,7 @@ public class GunUtils : MonoBehaviour {
 		return(current != null);
 	}
 	
-	public bool isRreadyForAction(Gun g) {
+	public bool isReadyForAction(Gun g) {
 		return(g.isSwimming == false && g.inPrison == false && g.active && g.action != CHAR_ACTION.OFF);
 	}
 	
@@ -402,7 +402,7 @@ public class GunUtils : MonoBehaviour {
 	public void FireGun() {
 		Gun testGun = current;
 		
-		if(isRreadyForAction(testGun) && testGun.GetAngleID() != 0) {
+		if(isReadyForAction(testGun) && testGun.GetAngleID() != 0) {
 			GameObject bulletObj = (GameObject) Instantiate(Resources.Load("Bullet"));
 			bulletObj.transform.parent = BlockField.BF.transform;
 			
@@ -482,7 +482,7 @@ public class GunUtils : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// shotGunsLeft is a cursor into guns, not a count of remaining shooters; each call resumes
+	/// nextGunIndex is a cursor into guns; each call resumes
 	/// where the last stopped. Non-player characters set to FIRE at angle id 0 are skipped, and
 	/// null is returned once the cursor reaches the end.
 	/// </summary>
@@ -491,17 +491,17 @@ public class GunUtils : MonoBehaviour {
 		int count = guns.Count;
 		bool unshot = false;		
 		
-		if(guns.Count > 0 && shotGunsLeft < count) {
-			while(shotGunsLeft < count) {			
-				g = guns[shotGunsLeft];
-				shotGunsLeft++;
+		if(guns.Count > 0 && nextGunIndex < count) {
+			while(nextGunIndex < count) {			
+				g = guns[nextGunIndex];
+				nextGunIndex++;
 				
 				unshot = false; 
 				// Angle id 0 acts as "not aiming", the same test FireGun and MuteCurrentGun use.
 				if(!g.isPlayer && g.action == CHAR_ACTION.FIRE && g.GetAngleID() == 0) {
 					unshot = true;
 				}
-				if(isRreadyForAction(g) && unshot == false) {
+				if(isReadyForAction(g) && unshot == false) {
 					return(g);
 				}
 			}			

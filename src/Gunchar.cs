@@ -257,7 +257,7 @@ public class Gunchar : MonoBehaviour
 	{
 		// The deco is looked up by the name Unity gives an instantiated clone; if there is none,
 		// nothing happens.
-		if(((Transform)body.transform.FindChild("GunDeco(Clone)")) != null)
+		if(body.transform.FindChild("GunDeco(Clone)") != null)
 			body.transform.FindChild("GunDeco(Clone)").GetComponent<Renderer>().enabled = false;
 	}
 	
@@ -319,9 +319,6 @@ public class Gunchar : MonoBehaviour
 		int oldy = b.GetOGY() - GetGY();
 		
 		//OFFSET FOR FALLING
-		UnityEngine.Vector3 startPos = transform.localPosition;
-		startPos.x = 0;
-		startPos.y = oldy * BlockField.BLOCK_SIZE;
 		main.transform.localPosition = new UnityEngine.Vector3(0, oldy * BlockField.BLOCK_SIZE, 0);
 		
 		//UPWARDS
