@@ -390,11 +390,11 @@ public class BoardComputer : MonoBehaviour
         sunglasses.Initialize(ATLAS_ID.BOARDCOMPUTER);
         // These start frames stand for the off face and mouth. The eyes stay unrendered until
         // Activate.
-        face.SetFrameNum(2);
-        mouth.SetFrameNum(7);
-        eyes.SetFrameNum(20);
+        face.SetFrameNum((int)FRAME.FACE_OFF);
+        mouth.SetFrameNum((int)FRAME.MOUTH_OFF);
+        eyes.SetFrameNum((int)FRAME.EYES);
         eyes.gameObject.renderer.enabled = false;
-        sunglasses.SetFrameNum(15);
+        sunglasses.SetFrameNum((int)FRAME.SUNGLASSES);
         sunglasses.gameObject.renderer.enabled = false;
         // A two-frame blink on the face's frame 2. Blink's callback restores the mood frame
         // afterwards.
@@ -405,8 +405,8 @@ public class BoardComputer : MonoBehaviour
         lines = mobileUnit.transform.FindChild("Lines").gameObject.GetComponent<Spritemap>();
         head.Initialize(ATLAS_ID.BOARDCOMPUTER_MOBILE);
         lines.Initialize(ATLAS_ID.BOARDCOMPUTER_MOBILE);
-        head.SetFrameNum(1);
-        lines.SetFrameNum(4);
+        head.SetFrameNum((int)BCM_FRAME.BASE);
+        lines.SetFrameNum((int)BCM_FRAME.LINES);
         drone1 = mobileUnit.transform.FindChild("Drone1").gameObject.GetComponent<Drone>();
         drone2 = mobileUnit.transform.FindChild("Drone2").gameObject.GetComponent<Drone>();
         drone3 = mobileUnit.transform.FindChild("Drone3").gameObject.GetComponent<Drone>();

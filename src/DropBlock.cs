@@ -37,7 +37,7 @@ public class DropBlock : MonoBehaviour {
 	public static float GetShadeFromShape (int shape) {
 		string tmp = shape.ToString();
 		if(tmp.Length <= 3) return 1;
-		else return ((float)int.Parse(tmp.Substring(0, tmp.Length-3)))/10.0f;
+		else return int.Parse(tmp.Substring(0, tmp.Length-3))/10.0f;
 	}
 	
 	public static Block CreateItem (int tileID, int gx, int gy) {
@@ -145,9 +145,9 @@ public class DropBlock : MonoBehaviour {
 	}
 	
 	public void UpdateItem () {
-		Block i = Item.Create(tileID, 0, 0, gameObject, false);
-		i.isDropping = true;
-		i.GetComponent<Item>().isGhost = isGhost;
+		Block itemBlock = Item.Create(tileID, 0, 0, gameObject, false);
+		itemBlock.isDropping = true;
+		itemBlock.GetComponent<Item>().isGhost = isGhost;
 	}
 	
 	public void StartBlinking () {

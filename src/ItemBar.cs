@@ -102,7 +102,7 @@ public class ItemBar : MonoBehaviour
 		
 		if (this == SAFE)
 		{
-			GameObject safenum = transform.FindChild("ItemBarSafeNum").gameObject as GameObject;
+			GameObject safenum = transform.FindChild("ItemBarSafeNum").gameObject;
 			this.safeNumbers = safenum.GetComponent<Spritemap>();
 			this.safeNumbers.Initialize(ATLAS_ID.ITEMBAR);
 			this.safeNumbers.SetFrameNum(1);
@@ -167,7 +167,7 @@ public class ItemBar : MonoBehaviour
 		if (GameManager.GM.state == GAME_STATE.WORLDMAP_INIT)
 		{
 			this.renderer.enabled = false;
-			GameObject safenum = transform.FindChild("ItemBarSafeNum").gameObject as GameObject;
+			GameObject safenum = transform.FindChild("ItemBarSafeNum").gameObject;
 			safenum.renderer.enabled = false;
 		}
 	}
@@ -313,7 +313,7 @@ public class ItemBar : MonoBehaviour
 			this.SetPos(b, this.data.Count - 1);
 		}
 		
-		IsItemVisible(b);
+		UpdateItemVisibility(b);
 		UpdateInvisibleItems();
 	}
 	
@@ -334,7 +334,7 @@ public class ItemBar : MonoBehaviour
 	{
 		b.SetPos(GetSlotPos(pos));
 		
-		IsItemVisible(b);
+		UpdateItemVisibility(b);
 	}
 	
 	
@@ -347,7 +347,7 @@ public class ItemBar : MonoBehaviour
 			
 		if (this == ItemBar.INVENTAR)
 		{
-			IsItemVisible(item);	
+			UpdateItemVisibility(item);	
 			UpdateInvisibleItems();
 		}
 		else if (this == ItemBar.SAFE)
@@ -383,7 +383,7 @@ public class ItemBar : MonoBehaviour
 	/// For INVENTAR, slots from MAX_SLOTS on lie left of itemBaseX. Slot 9 is at -123 and shows;
 	/// slot 10 is at -150 and is hidden.
 	/// </summary>
-	void IsItemVisible(ItemBarBlock item)
+	void UpdateItemVisibility(ItemBarBlock item)
 	{
 		if (item.transform.localPosition.x < this.itemBaseX)
 		{
@@ -401,14 +401,14 @@ public class ItemBar : MonoBehaviour
 		{
 			// Counts entries beyond the visible slots. Thirteen entries show "3"; ten or fewer
 			// clear the text.
-			int num = this.data.Count - ItemBar.MAX_SLOTS;
-			if (num <= 0)
+			int hiddenCount = this.data.Count - ItemBar.MAX_SLOTS;
+			if (hiddenCount <= 0)
 			{
 				ItemBarText.I.Show("");
 			}
 			else
 			{
-				ItemBarText.I.Show(num.ToString());
+				ItemBarText.I.Show(hiddenCount.ToString());
 			}
 		}
 	}
@@ -465,12 +465,12 @@ public class ItemBar : MonoBehaviour
 	    }
 	}
 	
-	public void LockSsafe()
+	public void LockSafe()
 	{
 		this.safeNumbers.renderer.enabled = false;
 	}
 	
-	public void UnlockSsafe()
+	public void UnlockSafe()
 	{
 		this.safeNumbers.renderer.enabled = true;
 	}
@@ -484,9 +484,9 @@ public class ItemBar : MonoBehaviour
 	{
 		if (!safeIsLocked)
 		{
-			int num = this.GetFreeSafeSlot();
+			int freeSlot = this.GetFreeSafeSlot();
 			
-			if (BlockField.currentBlock != null && num > -1)
+			if (BlockField.currentBlock != null && freeSlot > -1)
 			{
 				DropBlock dropBlock = BlockField.currentBlock;
 				
@@ -499,13 +499,13 @@ public class ItemBar : MonoBehaviour
 				
 				ItemBarBlock ibb = this.CreateItemBlock(o);
 				// FlyTo reads dropBlock's position, so it must run before RemoveDropBlock.
-				ibb.FlyTo(dropBlock.gameObject, this, new Vector3(this.GetSlotPos(num), this.itemBaseY, this.blockItemZ));
+				ibb.FlyTo(dropBlock.gameObject, this, new Vector3(this.GetSlotPos(freeSlot), this.itemBaseY, this.blockItemZ));
 				
 				BlockField.I.RemoveDropBlock();	
 				GameSim.I.BlockIsFinish();
 				GunUtils.I.ResetTempPush();
 				
-				this.safeData[num] = ibb;
+				this.safeData[freeSlot] = ibb;
 				
 				if (this.size == ItemBar.SIZE.BIG)
 				{
