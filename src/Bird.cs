@@ -138,7 +138,7 @@ public class Bird : MonoBehaviour {
 		SoundManager.I.PlaySound(SOUND_ID.BirdFlyAway, SOUND_ID.BirdFlyAway_vol);
 		// Flies 9..13 units sideways along dir and 25 units up over 3..4 seconds, then removes
 		// itself.
-		iTween.MoveBy(gameObject, iTween.Hash("amount", new Vector3(((float)dir) * Random.Range(9, 14), 25, 0), "time", UnityEngine.Random.value + 3f, "easetype", "linear", "oncomplete", "Remove", "oncompletetarget", gameObject));
+		iTween.MoveBy(gameObject, iTween.Hash("amount", new Vector3(dir * Random.Range(9, 14), 25, 0), "time", UnityEngine.Random.value + 3f, "easetype", "linear", "oncomplete", "Remove", "oncompletetarget", gameObject));
 	}
 
 	public void Remove() {

@@ -124,7 +124,7 @@ public class CleanBot : MonoBehaviour
         }
         else
         {
-            StopAniDive();
+            StopAniDrive();
             if (onDriveComplete != null)
             {
                 onDriveComplete();
@@ -135,7 +135,7 @@ public class CleanBot : MonoBehaviour
     {
         body.Play(ANI_DRIVE, true);
     }
-    public void StopAniDive()
+    public void StopAniDrive()
     {
         body.Stop(ANI_DRIVE);
     }

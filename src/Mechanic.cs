@@ -34,7 +34,7 @@ public class Mechanic : MonoBehaviour
         tools.transform.localPosition = new Vector3(-0.3153534F, 0.3761902F, 0.001f);
 
         gripper = GunDeco.Create(g.body.gameObject);
-        gripper.Init(g.GetAtlas(ATLAS_ID.MECHANIC), 42);
+        gripper.Init(g.GetAtlas(ATLAS_ID.MECHANIC), GRIPPER_FRAME);
         gripper.transform.localPosition = new Vector3(0.1972828F, 0.3761902F, 0.001f);
 
         int f = GRIPPER_FRAME;        

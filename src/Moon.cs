@@ -96,7 +96,7 @@ public class Moon : MonoBehaviour
         while (true)
         {
             bodySM.Play(ANI_BLINK, true);
-            yield return new WaitForSeconds((float)UnityEngine.Random.Range(3, 6));
+            yield return new WaitForSeconds(UnityEngine.Random.Range(3, 6));
         }
         
     }

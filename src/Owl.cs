@@ -378,14 +378,14 @@ public class Owl : MonoBehaviour
                 // Fifty frames: wing-beat triples until a random frame 25 to 29, then gliding on
                 // f+1.
                 int n = 50;
-                int f2 = UnityEngine.Random.Range(25, 30);
+                int glideStart = UnityEngine.Random.Range(25, 30);
 
                 f = 1;
                 int[] indices = new int[n];
 
                 for (int i = 0; i < n; i++)
                 {
-                    if (i > f2)
+                    if (i > glideStart)
                     {
                         indices[i] = f + 1;
                     }

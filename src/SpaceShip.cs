@@ -285,13 +285,11 @@ public class SpaceShip : CoreScript
 	/// any method in the chain silently breaks it.
 	/// </summary>
 	public void MoveDownToEdge (GameObject go) {
-		string s = "MoveToHole";
-		iTween.MoveBy(go, iTween.Hash("y",-1,"time", 0.11f, "easetype", "easeInQuad", "oncomplete",s, "oncompletetarget",gameObject,"oncompleteparams",go));
+		iTween.MoveBy(go, iTween.Hash("y",-1,"time", 0.11f, "easetype", "easeInQuad", "oncomplete","MoveToHole", "oncompletetarget",gameObject,"oncompleteparams",go));
 	}
 
 	public void MoveDownToEdge2 (GameObject go) {
-		string s = "MoveToEdge";
-		iTween.MoveBy(go, iTween.Hash("y",-1,"time", 0.11f, "easetype", "easeInQuad", "oncomplete",s, "oncompletetarget",gameObject,"oncompleteparams",go));
+		iTween.MoveBy(go, iTween.Hash("y",-1,"time", 0.11f, "easetype", "easeInQuad", "oncomplete","MoveToEdge", "oncompletetarget",gameObject,"oncompleteparams",go));
 	}
 
 	/// <summary>
@@ -943,7 +941,7 @@ public class SpaceShip : CoreScript
 		GameSim.I.nextMode = MODE.MODE_SET_BLOCKS;
 
 		// Player item change:
-		BlockField.BF.desiredPos = new Vector2((float)player.GetGX(),(float)player.GetGY());
+		BlockField.BF.desiredPos = new Vector2(player.GetGX(),player.GetGY());
 		BlockField.BF.desiredPosObserver = gameObject;
 		InputGame.I.inputEnabled = true;
 
@@ -971,7 +969,7 @@ public class SpaceShip : CoreScript
 					m1 = null;
 				}
 			}
-			BlockField.BF.desiredPos = new Vector2((float)player.GetGX(),(float)player.GetGY());
+			BlockField.BF.desiredPos = new Vector2(player.GetGX(),player.GetGY());
 			yield return null;
 		}
 
@@ -1018,7 +1016,6 @@ public class SpaceShip : CoreScript
 		ScriptUtils.HideBubble(speechBubble4);
 		speechBubble1.GetComponent<GuiSpeechBubble>().confirmRequired = false;
 		// Each vector is one grid step for the drone. (0, 0) is a pause in place.
-		Drone d = drone;
 		List<Vector2> moves = new List<Vector2>();
 		moves.Add(new Vector2(0f,1f));
 		moves.Add(new Vector2(0f,1f));
@@ -1038,7 +1035,7 @@ public class SpaceShip : CoreScript
 		moves.Add(new Vector2(-1f,0f));
 		moves.Add(new Vector2(-1f,0f));
 		moves.Add(new Vector2(-1f,0f));
-		d.flyQueue = moves;
+		drone.flyQueue = moves;
 		drone.g.Activate(false);
 
 		yield return new WaitForSeconds(1f);
@@ -1139,14 +1136,13 @@ public class SpaceShip : CoreScript
 				ParticleSystem sparks = GameObject.Find("LeakParticle").GetComponent<ParticleSystem>();
 				sparks.Play();
 				// Drone flies away
-				Drone f = drone;
 				moves = new List<Vector2>();
 				moves.Add(new Vector2(1f,-1f));
 				moves.Add(new Vector2(1f,1f));
 				moves.Add(new Vector2(1f,-1f));
 				moves.Add(new Vector2(1f,1f));
 				moves.Add(new Vector2(0f,-1f));
-				f.flyQueue = moves;
+				drone.flyQueue = moves;
 				// Drone is already near edge
 				if (!dronyHit) drone.flyQueue.Add(new Vector2(1f,0f));
 				drone.StartDamageAni();
@@ -1430,11 +1426,11 @@ public class SpaceShip : CoreScript
 				ScriptUtils.HideBubble(speechBubble4);
 				yield return new WaitForSeconds(1f);
 
-				bool fadeInComplete = false;
+				bool closeUpFadeOutComplete = false;
 				CameraFade.StartAlphaFade(Color.black, false, 0.5f,0f,delegate {
-					fadeInComplete = true;
+					closeUpFadeOutComplete = true;
 				});
-				while (!fadeInComplete) yield return null;
+				while (!closeUpFadeOutComplete) yield return null;
 				Camera.main.transform.position = oldCamPos;
 				// Restores the level's camera size after the close-up used size 6.
 				Camera.main.orthographicSize = BlockLevel.camSize;

@@ -21,7 +21,6 @@ public class StoneVillage : CoreScript {
 	private bool captainFound;
 	private int captainYPos;
 
-	private static System.Action fy;
 
 
 
@@ -225,7 +224,6 @@ public class StoneVillage : CoreScript {
 				captain.StartSitAni();
 				captain.SetEyeFrame(FRAME_EYES.DAMAGED);
 
-				int x = captain.GetGX();
 				int y = captain.GetGY()-1;
 				
 				// Removes the green tiles near the landing spot: the fixed column 90 and the two

@@ -78,10 +78,10 @@ public class Sun : MonoBehaviour {
 			// gives LEFT (1). A sum that is not a defined value, such as CENTER (10) + 1, makes
 			// Enum.Parse return an undefined EYEPOS, and the switch in LookAt leaves the eyes at
 			// 0,0.
-			LookAt((EYEPOS)(int)System.Enum.Parse(typeof(EYEPOS), ((int)currentEyeDir + dir)+""));
+			LookAt((EYEPOS)System.Enum.Parse(typeof(EYEPOS), ((int)currentEyeDir + dir)+""));
 			yield return new WaitForSeconds(Random.Range(5,10));
 			dir *= -1;
-			LookAt((EYEPOS)(int)System.Enum.Parse(typeof(EYEPOS), ((int)currentEyeDir + dir)+""));
+			LookAt((EYEPOS)System.Enum.Parse(typeof(EYEPOS), ((int)currentEyeDir + dir)+""));
 			yield return new WaitForSeconds(Random.Range(5,10));
 		}
 	}

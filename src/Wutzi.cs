@@ -13,7 +13,6 @@ public class Wutzi : MonoBehaviour {
 	public float AniTimeModifier = 1.0f;
 	public float AniStepPause = 0.001f;
 	
-	static System.Action hg;
 	
 	public int ANI_STAND, ANI_EAT, ANI_EAT_LOOP, ANI_WALK, ANI_FALL, ANI_JUMP;
 	public enum FRAME {
@@ -179,14 +178,11 @@ public class Wutzi : MonoBehaviour {
 		// dYdir is the height change in cells; main starts offset by it and the jump lasts 0.2 s
 		// longer per cell, e.g. time 0.11 and one cell gives 0.31 s.
 		int dYdir = b.GetOGY() - GetGY();
-		Vector3 posStart = transform.localPosition;
-		posStart.x = 0;
-		posStart.y = dYdir * BlockField.BLOCK_SIZE;
 		main.transform.localPosition = new Vector3(0, dYdir * BlockField.BLOCK_SIZE, 0);
 		
 		float delay = time + Mathf.Abs(dYdir)*0.2f;
 			
-		body.SetFrameNum(12);
+		body.SetFrameNum((int)FRAME.JUMP);
 		
 		iTween.MoveTo(main, iTween.Hash ("y", JUMP_HEIGHT, "time", delay, "isLocal", true, "easetype", "easeOutQuad", "oncomplete", "AniJumpDown", "oncompletetarget", gameObject, "oncompleteparams", time));
 	}
