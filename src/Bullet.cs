@@ -78,8 +78,8 @@ public class Bullet : MonoBehaviour {
 
 			Block b, hitblock = null;
 			Gun gun;
-			Vector3 dist;
-			float value = 0;
+			Vector3 cellCentre;
+			float distance = 0;
 			// The starting value of 10 is only a sentinel; the 1.8 limit below is what decides a
 			// hit.
 			float closest = 10;
@@ -98,10 +98,10 @@ public class Bullet : MonoBehaviour {
 					}
 					//Calculates distances between bullet and collided item/block/gun
 					if (b != null) {
-						dist = new Vector3(checkpos[i, 0] + 0.5f, checkpos[i, 1] - 0.5f, 0);
-						value = Vector3.Distance(dist, pos);
-						if (value < closest) {
-							closest = value;
+						cellCentre = new Vector3(checkpos[i, 0] + 0.5f, checkpos[i, 1] - 0.5f, 0);
+						distance = Vector3.Distance(cellCentre, pos);
+						if (distance < closest) {
+							closest = distance;
 							hitblock = b;
 						}
 					}

@@ -14,8 +14,8 @@ public class GUIResize : MonoBehaviour {
 	void OnGUI() {
 		
 		//scale the GUI relative to the native resolution
-        float ratioX = (float)Screen.width / native_width;
-        float ratioY = (float)Screen.height / native_height;
+        float ratioX = Screen.width / native_width;
+        float ratioY = Screen.height / native_height;
 		GUI.matrix = Matrix4x4.TRS(new Vector3(0,0,0), 
 			Quaternion.identity, 
 			new Vector3(ratioX,ratioY,1));

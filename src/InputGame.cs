@@ -121,8 +121,8 @@ public class InputGame : InputManager {
 		// down
 		if (InputManager.I.GetInput(INPUT.Action)) {
 			downBoostStart += Time.deltaTime;
-			// Hardcoded 0.2 matches DOWN_BOOST_START: after 0.2 s held, a drop about every 0.04 s.
-			if (downBoostStart > 0.2f) {
+			// After 0.2 s held, a drop about every 0.04 s.
+			if (downBoostStart > DOWN_BOOST_START) {
 				downBoostSpeed += Time.deltaTime;
 				
 				if (downBoostSpeed > DOWN_BOOST_SPEED){
@@ -144,7 +144,7 @@ public class InputGame : InputManager {
 			if (sideBoostStart > SIDE_BOOST_START) {
 				sideBoostSpeed += Time.deltaTime;
 				
-				if (sideBoostSpeed > .2f){
+				if (sideBoostSpeed > SIDE_BOOST_SPEED){
 					sideBoostSpeed = 0;
 					BlockField.BF.MoveLeft();
 				}
@@ -155,7 +155,7 @@ public class InputGame : InputManager {
 			if (sideBoostStart > SIDE_BOOST_START) {
 				sideBoostSpeed += Time.deltaTime;
 				
-				if (sideBoostSpeed > .2f){
+				if (sideBoostSpeed > SIDE_BOOST_SPEED){
 					sideBoostSpeed = 0;
 					BlockField.BF.MoveRight();
 				}

@@ -87,12 +87,12 @@ public class TitleScreenMenu : AbstractMenu {
 				switch (currentMenuItemIdx) {
 					case MENU_OPTIONS_MUSIC:
 						SoundManager.SM.MusicOn = !SoundManager.SM.MusicOn;
-						menuItemsFlags[2,0] = (SoundManager.SM.MusicOn) ? MsgUtils.I.Msg("ON") : MsgUtils.I.Msg("OFF");
+						menuItemsFlags[MENU_OPTIONS, MENU_OPTIONS_MUSIC] = (SoundManager.SM.MusicOn) ? MsgUtils.I.Msg("ON") : MsgUtils.I.Msg("OFF");
 						UpdateMenu();
 					break;
 					case MENU_OPTIONS_SOUND:
 						SoundManager.SM.SoundOn = !SoundManager.SM.SoundOn;
-						menuItemsFlags[2,1] = (SoundManager.SM.SoundOn) ? MsgUtils.I.Msg("ON") : MsgUtils.I.Msg("OFF");
+						menuItemsFlags[MENU_OPTIONS, MENU_OPTIONS_SOUND] = (SoundManager.SM.SoundOn) ? MsgUtils.I.Msg("ON") : MsgUtils.I.Msg("OFF");
 						UpdateMenu();
 					break;
 					case MENU_OPTIONS_LANGUAGE:
