@@ -42,7 +42,7 @@ public class Play {
 
 	/// <summary>Steps frames until done, at most seconds of game time.</summary>
 	public static void Until(Func<bool> done, float seconds = 20f) {
-		for (int i = 0; i < seconds * 60 && !done(); i++) {
+		for (int i = 0; i < seconds * Host.FPS && !done(); i++) {
 			Engine.Step();
 		}
 		Assert.True(done());

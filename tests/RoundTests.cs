@@ -434,7 +434,7 @@ public class RoundTests {
 
 	[Fact]
 	public void OpposingCharactersClash() {
-		Play play = Grassland();
+		Grassland();
 		Remove(P2);
 		Gun enemy = Enemy;
 		P1.SetHP(4);
@@ -449,7 +449,7 @@ public class RoundTests {
 
 	[Fact]
 	public void HarmlessCharacterNeitherHitsNorIsHitInAClash() {
-		Play play = Grassland();
+		Grassland();
 		Remove(P2);
 		Gun enemy = Enemy;
 		enemy.isHarmless = true;
