@@ -206,7 +206,7 @@ public class Bird : MonoBehaviour {
 		lastPos = transform.position;
 		if (isFlyMode) {
 			spritemap.Initialize(GetAtlas(ATLAS_ID.BIRD_FLY));
-			gameObject.layer = GameManager.layerEnviroment3D;
+			gameObject.layer = GameManager.layerEnvironment3D;
 
 			int n = 50;
 			int offset = 25;

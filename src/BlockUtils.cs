@@ -29,14 +29,14 @@ public class BlockUtils : MonoBehaviour {
 		int[,] dirs = new int[4,2] {{0,-1},{0,1},{-1,0},{1,0}};
 		int idx = Random.Range(0, dirs.GetLength(0));
 		Vector2 pos = new Vector2(startPos.x + dirs[idx,0], startPos.y + dirs[idx,1]);
-		int trys = 20;
+		int tries = 20;
 		while (search) {
 			if (BlockField.IsInViewXY((int)pos.x, (int)pos.y) && BlockLevel.GetCell((int)pos.x, (int)pos.y).type == BLOCK_TYPE.NONE) {
 				return pos;						
 			}
 			idx = Random.Range(0, dirs.GetLength(0));
 			pos = new Vector2(startPos.x + dirs[idx,0], startPos.y + dirs[idx,1]);			
-			if (--trys <= 0) {
+			if (--tries <= 0) {
 				search = false;
 			}
 		}

@@ -14,7 +14,7 @@ public class Drone : MonoBehaviour {
 	public Gun g;
 	// Unit steps flown one after the other; (0, 0) is a pause.
 	public List<Vector2> flyQueue = new List<Vector2>();
-	// Called when the queue started by StartFlyQeue is flown; read at the end, so it may be set
+	// Called when the queue started by StartFlyQueue is flown; read at the end, so it may be set
 	// after the start.
 	public System.Action onFlyFinishCallback;
 
@@ -79,7 +79,7 @@ public class Drone : MonoBehaviour {
 		g.active = true;
 		StartDriveParticle();
 		if (flyQueue.Count > 0) {
-			StartFlyQeue(0f);
+			StartFlyQueue(0f);
 		}
 	}
 
@@ -133,7 +133,7 @@ public class Drone : MonoBehaviour {
 		}
 	}
 
-	public void StartFlyQeue(float delay) {
+	public void StartFlyQueue(float delay) {
 		StopCoroutine("FlyQueue");
 		StartCoroutine("FlyQueue", delay);
 	}

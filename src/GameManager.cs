@@ -12,7 +12,7 @@ public class GameManager : MonoBehaviour {
 	public static GameManager GM;
 	public static GameManager I;
 	
-	public static int layerEnviroment3D = 8;
+	public static int layerEnvironment3D = 8;
 	
 	public bool Demo;
 	public MAP_ID currentMap = MAP_ID.SPACE_SHIP;

@@ -19,7 +19,7 @@ public class InputManager : MonoBehaviour {
 	/// <summary>
 	/// Stick input counts only at full deflection, so partial tilts are ignored.
 	/// </summary>
-	private float treshold = 1.0f;
+	private float threshold = 1.0f;
 	public int aXLeft;
 	public int aXRight;
 	public int aYUp;
@@ -140,22 +140,22 @@ public class InputManager : MonoBehaviour {
 		
 		// Each counter grows by one per frame while its direction is held and resets to 0
 		// otherwise. On a stick, left and right can't both be held at once.
-		if (axisX <= -treshold) {
+		if (axisX <= -threshold) {
  			aXLeft++;
 		} else {
  			aXLeft = 0;
 		}
-		if (axisX >= treshold) {
+		if (axisX >= threshold) {
  			aXRight++;
 		} else {
  			aXRight = 0;
 		}
-		if (axisY <= -treshold) {
+		if (axisY <= -threshold) {
  			aYUp++;
 		} else {
  			aYUp = 0;
 		} 
-		if (axisY >= treshold) {
+		if (axisY >= threshold) {
  			aYDown++;
 		} else {
  			aYDown = 0;

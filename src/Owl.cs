@@ -93,7 +93,7 @@ public class Owl : MonoBehaviour
 
         if (inBg)
         {
-            owl.layer = GameManager.layerEnviroment3D;
+            owl.layer = GameManager.layerEnvironment3D;
         }
 
         return owl.GetComponent<Owl>();
@@ -263,7 +263,7 @@ public class Owl : MonoBehaviour
     {
         hasFlightFinished = false;
         
-        gameObject.SetLayerRecursively(GameManager.layerEnviroment3D);
+        gameObject.SetLayerRecursively(GameManager.layerEnvironment3D);
         
 
         float t = Mathf.Max(Vector3.Distance(endpos, transform.position) / flySpeedDiv, 0.1f);

@@ -1146,7 +1146,7 @@ public class SpaceShip : CoreScript
 				// Drone is already near edge
 				if (!dronyHit) drone.flyQueue.Add(new Vector2(1f,0f));
 				drone.StartDamageAni();
-				drone.StartFlyQeue(1f);
+				drone.StartFlyQueue(1f);
 				drone.StopEatingChips();
 				yield return new WaitForSeconds(0.5f);
 				SpaceshipLight.StartRedAlert();

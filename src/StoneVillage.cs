@@ -856,7 +856,7 @@ public class StoneVillage : CoreScript {
 
 
 		drone.FlyBySteps(0, -deltaY, false);
-		drone.StartFlyQeue(1f);
+		drone.StartFlyQueue(1f);
 
 		drone.onFlyFinishCallback = () => {
 
@@ -881,7 +881,7 @@ public class StoneVillage : CoreScript {
 		flightFinished = false;
 
 		drone.FlyBySteps(0, deltaY, false);
-		drone.StartFlyQeue(1f);
+		drone.StartFlyQueue(1f);
 
 		drone.onFlyFinishCallback = () => {
 			
